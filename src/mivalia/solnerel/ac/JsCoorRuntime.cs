@@ -1,0 +1,20 @@
+using jp.mivalia.qualator.gpsutils;
+namespace jp.mivalia.solnerel.ac
+{
+	/// <summary>
+	/// Chart accessor that returns the runtime of a coordinate.
+	/// </summary>
+	public class JsCoorRuntime : JsCoorWrapper
+	{
+		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[global::IKVM.Attributes.LineNumberTable(5)]
+		public JsCoorRuntime()
+		{
+		}
+		[global::IKVM.Attributes.LineNumberTable(9)]
+		public override float getValue(JsCoor jscoor)
+		{
+			return jscoor.runtime;
+		}
+	}
+}
