@@ -19,6 +19,22 @@ namespace Mivalia.Tests
 			return dir;
 		}
 
+		/// <summary>An NMEA RMC sentence with its checksum; time in UTC, position in degrees, speed in km/h.</summary>
+		public static string Rmc(DateTime utc, double latDeg, double lonDeg, double kmh, double course = 90)
+		{
+			string lat = ((int)latDeg).ToString("00") + ((latDeg - (int)latDeg) * 60).ToString("00.000000", System.Globalization.CultureInfo.InvariantCulture);
+			string lon = ((int)lonDeg).ToString("000") + ((lonDeg - (int)lonDeg) * 60).ToString("00.000000", System.Globalization.CultureInfo.InvariantCulture);
+			string body = string.Format(System.Globalization.CultureInfo.InvariantCulture, "GPRMC,{0:HHmmss.ff},A,{1},N,{2},E,{3:0.000},{4:0.0},{0:ddMMyy},,,A", utc, lat, lon, kmh / 1.852, course);
+			return "$" + body + "*" + Checksum(body);
+		}
+
+		public static string Checksum(string body)
+		{
+			int x = 0;
+			foreach (char c in body) x ^= c;
+			return x.ToString("X2");
+		}
+
 		/// <summary>A DP3 (.mivalia) log: 256-byte header, then 16-byte big-endian records (time as JST hhmmss x 10, lon, lat in 1/128", km/h x 10, degrees).</summary>
 		public static byte[] Dp3(string mac, int yyyymmdd, IList<(int timex10, int lon, int lat, short spd, short dir)> points)
 		{

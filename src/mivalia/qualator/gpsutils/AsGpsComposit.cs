@@ -331,24 +331,29 @@ namespace jp.mivalia.qualator.gpsutils {
                 }
                 if (arrayList4.size() > 0 && asGpsRmcLeaf3.m_timex10 != asGpsRmcLeaf2.m_timex10)
                 {
-                    for (int j = 0; j < arrayList4.size(); j++)
-                    {
-                        asGpsRmcLeaf4.loadFromRandomAccessFile(((Integer)arrayList4.get(j)).intValue());
-                        // Fixes that share a time are spread across the second, e.g. 3 fixes get
-                        // +0, +3 and +6 tenths.
-                        asGpsRmcLeaf4.m_timex10 = asGpsRmcLeaf4.m_timex10 + j * (10 / arrayList4.size());
-						asGpsRmcLeaf4.ToDp3Binary(bw);
-                    }
+                    this.writeTimeGroup(bw, asGpsRmcLeaf4, arrayList4);
                     arrayList4.clear();
                 }
-                // The group still open when the loop ends is never written, so the last time group
-                // is missing from the output.
                 asGpsRmcLeaf3.loadFromRandomAccessFile(asGpsRmcLeaf2.getIndex());
                 arrayList4.add(Integer.valueOf(asGpsRmcLeaf2.getIndex()));
             }
+            // The group still open when the loop ends is the last time group.
+            this.writeTimeGroup(bw, asGpsRmcLeaf4, arrayList4);
             // Closes the shared handle and deletes the work file, so this can be called only once
             // per work file.
             this.dispose();
+        }
+
+        private void writeTimeGroup(DataOutputStream bw, AsGpsRmcLeaf asGpsRmcLeaf4, ArrayList arrayList4)
+        {
+            for (int j = 0; j < arrayList4.size(); j++)
+            {
+                asGpsRmcLeaf4.loadFromRandomAccessFile(((Integer)arrayList4.get(j)).intValue());
+                // Fixes that share a time are spread across the second, e.g. 3 fixes get
+                // +0, +3 and +6 tenths.
+                asGpsRmcLeaf4.m_timex10 = asGpsRmcLeaf4.m_timex10 + j * (10 / arrayList4.size());
+                asGpsRmcLeaf4.ToDp3BinaryByMemberVals(bw);
+            }
         }
 
         [LineNumberTable(new byte[] { 160, 89, 170, 106, 123, 198, 139, 108, 135 })]

@@ -54,6 +54,10 @@ internal sealed class AsGpsGsvLeaf : AsGpsCommonLeaf
 					{
 						m_sat3SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(15)).intValue();
 					}
+					if (m_GpsSplit.size() > 19)
+					{
+						m_sat4SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(19)).intValue();
+					}
 				}
 				catch (java.lang.Exception)
 				{

@@ -488,10 +488,10 @@ namespace jp.mivalia.qualator.gpsutils
 						// default time zone as HHMMSS.sss, so that it can be compared with the
 						// listed pass times.
 						cal.setTimeInMillis(((long) tmpCross));
-						String hhmmss = global::java.lang.String.format("%02d%02d%05.3f", new object[] {
+						String hhmmss = global::java.lang.String.format("%02d%02d%06.3f", new object[] {
 							global::java.lang.Integer.valueOf(cal.get(global::java.util.Calendar.HOUR_OF_DAY)),
 							global::java.lang.Integer.valueOf(cal.get(global::java.util.Calendar.MINUTE)),
-							global::java.lang.Double.valueOf(cal.get(global::java.util.Calendar.SECOND) + (tmpCross - ((long) tmpCross)))});
+							global::java.lang.Double.valueOf(cal.get(global::java.util.Calendar.SECOND) + cal.get(global::java.util.Calendar.MILLISECOND) / 1000.0)});
 						double pecHHMMSS = global::java.lang.Double.parseDouble(hhmmss);
 
 						// Returns the listed pass time nearest to the crossing within 2 s, or
@@ -676,10 +676,10 @@ namespace jp.mivalia.qualator.gpsutils
 
 						global::java.util.Calendar cal = global::java.util.Calendar.getInstance();
 						cal.setTimeInMillis(((long) tmpCross));
-						String hhmmss = global::java.lang.String.format("%02d%02d%05.3f", new object[] {
+						String hhmmss = global::java.lang.String.format("%02d%02d%06.3f", new object[] {
 							global::java.lang.Integer.valueOf(cal.get(global::java.util.Calendar.HOUR_OF_DAY)),
 							global::java.lang.Integer.valueOf(cal.get(global::java.util.Calendar.MINUTE)),
-							global::java.lang.Double.valueOf(cal.get(global::java.util.Calendar.SECOND) + (tmpCross - ((long) tmpCross)))});
+							global::java.lang.Double.valueOf(cal.get(global::java.util.Calendar.SECOND) + cal.get(global::java.util.Calendar.MILLISECOND) / 1000.0)});
 						double pecHHMMSS = global::java.lang.Double.parseDouble(hhmmss);
 
 						double isExistNearCrossTime =
