@@ -220,8 +220,9 @@ namespace java.io
 
 	public class PrintStream : OutputStream
 	{
-		private readonly TextWriter writer;
-		internal PrintStream(TextWriter writer) { this.writer = writer; }
+		private readonly Func<TextWriter> console;
+		private TextWriter writer => console();
+		internal PrintStream(Func<TextWriter> console) { this.console = console; }
 		public override void write(int b) => writer.Write((char)b);
 		public virtual void print(string x) => writer.Write(x ?? "null");
 		public virtual void println(string x) => writer.WriteLine(x ?? "null");

@@ -108,6 +108,14 @@ namespace java.util
 		internal DateTime local() => TimeZoneInfo.ConvertTime(DateTimeOffset.FromUnixTimeMilliseconds(millis), TimeZoneInfo.Local).DateTime;
 		/// <summary>The ja_JP medium form.</summary>
 		public virtual string toLocaleString() => local().ToString("yyyy/MM/dd H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+		/// <summary>Java's form, e.g. "Mon May 06 12:00:00 JST 2024".</summary>
+		public override string toString()
+		{
+			DateTime t = local();
+			TimeSpan offset = TimeZoneInfo.Local.GetUtcOffset(t);
+			string zone = TimeZoneInfo.Local.Id == "Asia/Tokyo" ? "JST" : offset == TimeSpan.Zero ? "UTC" : "GMT" + (offset < TimeSpan.Zero ? "-" : "+") + offset.ToString("hh\\:mm");
+			return t.ToString("ddd MMM dd HH:mm:ss ", System.Globalization.CultureInfo.InvariantCulture) + zone + t.ToString(" yyyy", System.Globalization.CultureInfo.InvariantCulture);
+		}
 		public override bool equals(object o) => o is Date d && d.millis == millis;
 		public override int hashCode() => (int)millis ^ (int)(millis >> 32);
 	}

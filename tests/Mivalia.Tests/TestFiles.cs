@@ -35,6 +35,41 @@ namespace Mivalia.Tests
 			return x.ToString("X2");
 		}
 
+		/// <summary>
+		/// Fixes every 0.2 s of runs eastward along 35.5 N from one standstill start at 139.75 E: each run
+		/// speeds up to 80 km/h and brakes hard to 30 km/h before each of three checkpoints, then
+		/// stops and waits. Runs start 10 minutes apart from 12:00 JST; accel gives each run's m/s^2.
+		/// </summary>
+		public static List<(int timex10, int lon, int lat, short spd, short dir)> Runs(params double[] accel)
+		{
+			var pts = new List<(int, int, int, short, short)>();
+			for (int r = 0; r < accel.Length; r++)
+			{
+				double t = 12 * 3600 + r * 600, x = 0, v = 0;
+				void add(double seconds, double a, double until)
+				{
+					for (double s = 0; s < seconds - 1e-9; s += 0.2)
+					{
+						int tenths = (int)Math.Round(t * 10);
+						int timex10 = tenths / 36000 * 100000 + tenths / 600 % 60 * 1000 + tenths % 600;
+						pts.Add((timex10, 64396800 + (int)Math.Round(x * 460800 / 90710.0), 16358400, (short)Math.Round(v * 36), (short)90));
+						t += 0.2;
+						x += v * 0.2;
+						v = a > 0 ? Math.Min(until, v + a * 0.2) : Math.Max(until, v + a * 0.2);
+					}
+				}
+				add(0.4, 0, 0);
+				for (int cp = 0; cp < 3; cp++)
+				{
+					add((22.2 - v) / accel[r] + 2, accel[r], 22.2);
+					add(2, -8, 8.33);
+				}
+				add(4, -5, 0);
+				add(8, 0, 0);
+			}
+			return pts;
+		}
+
 		/// <summary>A DP3 (.mivalia) log: 256-byte header, then 16-byte big-endian records (time as JST hhmmss x 10, lon, lat in 1/128", km/h x 10, degrees).</summary>
 		public static byte[] Dp3(string mac, int yyyymmdd, IList<(int timex10, int lon, int lat, short spd, short dir)> points)
 		{

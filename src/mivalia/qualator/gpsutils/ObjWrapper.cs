@@ -94,9 +94,9 @@ namespace jp.mivalia.qualator.gpsutils {
         {
             Logger.getLogger().setConsoleLevel(Logger.OFF);
             // Throws when no argument is given. The first argument is the log path, and the output
-            // folder is its parent plus a backslash.
+            // folder is its parent plus a separator.
             string text = args[0];
-            string text2 = new java.lang.StringBuilder().append(new File(text).getParent()).append("\\").toString();
+            string text2 = new java.lang.StringBuilder().append(new File(text).getAbsoluteFile().getParent()).append(File.separator).toString();
             Pattern pattern = Pattern.compile("(.*)\\.mivalia$", 2);
             Matcher matcher = pattern.matcher(java.lang.CharSequence.Cast(text));
             // An older-format file is first converted to a .dp3x beside it, and the analysis then
@@ -107,9 +107,8 @@ namespace jp.mivalia.qualator.gpsutils {
                 Dp3xManager.convertDp3ToDp3x(text, text3);
                 text = text3;
             }
-            // Takes the base name after the last backslash. Paths with forward slashes do not
-            // match, and the full path is used instead.
-            pattern = Pattern.compile(".*\\\\(.*)\\.dp3x$", 2);
+            // Takes the base name after the last backslash or slash.
+            pattern = Pattern.compile(".*[\\\\/](.*)\\.dp3x$", 2);
             matcher = pattern.matcher(java.lang.CharSequence.Cast(text));
             string text4 = text;
             if (matcher.matches())

@@ -130,7 +130,7 @@ namespace jp.mivalia.solnerel.ac
 			for (int i = 0; i < resultInfoSet.infoAry.size(); i++)
 			{
 				RunDetector.ResultInfo info = (RunDetector.ResultInfo)resultInfoSet.infoAry.get(i);
-				java.lang.System.@out.println(info.toString());
+				java.lang.System.@out.println(info.ToString());
 			}
 			for (int i = 0; i < aryAttackInfo.size(); i++)
 			{
