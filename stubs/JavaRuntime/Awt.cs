@@ -75,7 +75,7 @@ namespace java.awt
 		private protected void line(int x1, int y1, int x2, int y2) { using var sp = paint(SKPaintStyle.Stroke); canvas.DrawLine(x1, y1, x2, y2, sp); }
 		public abstract void drawString(string str, float x, float y);
 		public abstract void drawString(string str, int x, int y);
-		private protected void text(string str, float x, float y) { using var sp = paint(SKPaintStyle.Fill); canvas.DrawText(str, x, y, font, sp); }
+		private protected void text(string str, float x, float y) { using var sp = paint(SKPaintStyle.Fill); canvas.DrawText(str, x, y, SKTextAlign.Left, font, sp); }
 		public abstract void fillRect(int x, int y, int width, int height);
 		private protected void rect(int x, int y, int width, int height, SKPaintStyle style) { using var sp = paint(style); canvas.DrawRect(x, y, width, height, sp); }
 		public virtual void drawRect(int x, int y, int width, int height) => rect(x, y, width, height, SKPaintStyle.Stroke);

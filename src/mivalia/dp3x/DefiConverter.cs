@@ -752,7 +752,7 @@ namespace jp.mivalia.dp3x
 
 				global::java.io.FileInputStream fis = new global::java.io.FileInputStream(new global::java.io.File(dp3File));
 
-				jp.mivalia.qualator.gpsutils.Dp3BinParser mr = new jp.mivalia.qualator.gpsutils.Dp3BinParser(fis);
+				jp.mivalia.Dp3BinParser mr = new jp.mivalia.Dp3BinParser(fis);
 				// The header must be parsed before the MAC address can be read and before any
 				// points are read.
 				mr.parseHeader();
