@@ -21,7 +21,12 @@ namespace IKVM.Attributes
 		public LineNumberTableAttribute(ushort lineno) { }
 	}
 	public sealed class ModifiersAttribute : Attribute { public ModifiersAttribute(Modifiers modifiers) { } }
-	public sealed class SignatureAttribute : Attribute { public SignatureAttribute(string signature) { } }
+	public sealed class SignatureAttribute : Attribute
+	{
+		public SignatureAttribute(string signature) { Signature = signature; }
+		/// <summary>The Java generic signature, e.g. "Ljava/util/ArrayList&lt;Ljava/lang/Long;&gt;;".</summary>
+		public string Signature { get; }
+	}
 	public sealed class SourceFileAttribute : Attribute { public SourceFileAttribute(string file) { } }
 	public sealed class ThrowsAttribute : Attribute { public ThrowsAttribute(string[] classes) { } }
 }

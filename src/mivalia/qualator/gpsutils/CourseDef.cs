@@ -38,7 +38,7 @@ namespace jp.mivalia.qualator.gpsutils {
                     104})]
         public virtual int getCourseConfigNum(string poi) {
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((java.lang.Object)(poi)))));
+            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((object)(poi)))));
             if ((cp == null)) {
                 return 1;
             }
@@ -65,7 +65,7 @@ namespace jp.mivalia.qualator.gpsutils {
             double[] res;
             
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((java.lang.Object)(poi)))));
+            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((object)(poi)))));
             if ((cp == null)) {
                 return null;
             }
@@ -130,7 +130,7 @@ namespace jp.mivalia.qualator.gpsutils {
         public virtual int[][][] getCourseLine(string poi) {
             course = null;
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CourseIndex ci = ((CourseInfoMgr.CourseIndex)(mgr.courseIndexMap.get(((java.lang.Object)(poi)))));
+            CourseInfoMgr.CourseIndex ci = ((CourseInfoMgr.CourseIndex)(mgr.courseIndexMap.get(((object)(poi)))));
             if ((ci == null)) {
                 return null;
             }
@@ -200,7 +200,7 @@ namespace jp.mivalia.qualator.gpsutils {
                     70})]
         public virtual double[][] getCoursePec(string poi) {
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.PecPoi pp = ((CourseInfoMgr.PecPoi)(mgr.pecPoiMap.get(((java.lang.Object)(poi)))));
+            CourseInfoMgr.PecPoi pp = ((CourseInfoMgr.PecPoi)(mgr.pecPoiMap.get(((object)(poi)))));
             if ((pp == null)) {
                 return null;
             }
