@@ -347,8 +347,11 @@ namespace java.util.zip
 		}
 		public override void write(int b) => current.WriteByte((byte)b);
 		public override void write(byte[] b, int off, int len) => current.Write(b, off, len);
+		private bool closed;
 		public override void close()
 		{
+			if (closed) return;
+			closed = true;
 			current?.Dispose();
 			archive.Dispose();
 			@out.write(buffer.ToArray());

@@ -178,7 +178,7 @@ namespace jp.mivalia.qualator.gpsutils
                 {
                     for (int i = 0; i < this.compareResultHelperArray.size(); i++)
                     {
-                        ResultHelper resultHelper = (ResultHelper)this.compareResultHelperArray.get(i);
+                        ResultHelperImg resultHelper = (ResultHelperImg)this.compareResultHelperArray.get(i);
                         if (resultHelper.jsCoorAryRealBest != null)
                         {
                             this.gen.appendJsCoor(resultHelper.jsCoorAryRealBest);
