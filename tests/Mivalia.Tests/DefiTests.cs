@@ -106,12 +106,7 @@ namespace Mivalia.Tests
 			Assert.Equal(90f, ci.getDf_oildeg());
 			Assert.Equal(-0.25f, ci.getGy(), 3);
 
-			var saved = Console.Out;
-			var sw = new StringWriter();
-			Console.SetOut(sw);
-			try { jp.mivalia.qualator.gpsutils.ObjWrapper.main(new[] { output }); }
-			finally { Console.SetOut(saved); }
-			Assert.Contains("2nd best 2024/05/06 12:00:02", sw.ToString());
+			Assert.Contains("2nd best 2024/05/06 12:00:02", ProgramTests.Run(output));
 			Assert.True(File.Exists(Path.Combine(dir, "out.0.1.png")));
 		}
 	}

@@ -217,6 +217,16 @@ namespace Mivalia.Tests
 			Assert.Equal(64396800 + 2 * 92, lons[2]);
 			Assert.InRange(lons[10] - (64396800 + 10 * 92), 30, 36);
 			Assert.InRange(lons[19] - (64396800 + 19 * 92), 30, 36);
+
+			var circuit = new LaplaceZero(input, output, csv);
+			circuit.doZeroCircuit();
+			circuit.saveCalibratedData();
+			p = new Dp3BinParser(new java.io.FileInputStream(output));
+			p.parseHeader();
+			lons.Clear();
+			for (string line; (line = p.readPoint()) != ""; ) lons.Add(long.Parse(line.Split(',')[1]));
+			Assert.InRange(lons[0] - 64396800, 30, 36);
+			Assert.InRange(lons[19] - (64396800 + 19 * 92), 30, 36);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Mivalia.Tests
 {
 	public class ProgramTests
 	{
-		private static string Run(string log)
+		internal static string Run(string log)
 		{
 			var saved = Console.Out;
 			var sw = new StringWriter();
