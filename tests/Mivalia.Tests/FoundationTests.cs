@@ -44,7 +44,7 @@ namespace Mivalia.Tests
 			Assert.Equal("0123456789ab", p.getMacAddressString());
 			string rmc = p.readPointAsRmc();
 			Assert.StartsWith("$RMC,33456.7,A,3530.0000000000,N,13945.0000000000,E,54.0,90,060524,,,A*", rmc);
-			Assert.Equal(Checksum(rmc), rmc.Substring(rmc.Length - 2));
+			Assert.Equal(TestFiles.Checksum(rmc.Substring(1, rmc.IndexOf('*') - 1)), rmc.Substring(rmc.Length - 2));
 			Assert.Equal("", p.readPointAsRmc());
 			p.close();
 
@@ -123,13 +123,6 @@ namespace Mivalia.Tests
 			string path = Path.Combine(TestFiles.Dir("bin"), "log.bin");
 			File.WriteAllBytes(path, bytes);
 			return path;
-		}
-
-		private static string Checksum(string sentence)
-		{
-			int x = 0;
-			foreach (char c in sentence.Substring(1, sentence.IndexOf('*') - 1)) x ^= c;
-			return x.ToString("X2");
 		}
 	}
 }

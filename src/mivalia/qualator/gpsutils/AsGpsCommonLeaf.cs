@@ -33,19 +33,7 @@ namespace jp.mivalia.qualator.gpsutils
 			{
 				return false;
 			}
-			int sum = 0;
-			for (int i = 1; i < star; i++)
-			{
-				sum ^= s[i];
-			}
-			try
-			{
-				return java.lang.Integer.parseInt(s.Substring(star + 1, 2), 16) == sum;
-			}
-			catch (java.lang.NumberFormatException)
-			{
-				return false;
-			}
+			return string.Equals(GpsMessageManager.GetCheckSum(s.Substring(1, star - 1)), s.Substring(star + 1, 2), System.StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }
