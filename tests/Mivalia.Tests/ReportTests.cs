@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using jp.mivalia.qualator.gpsutils;
 using Xunit;
 
@@ -60,6 +62,7 @@ namespace Mivalia.Tests
 		public void ResultHelperImgSavesAnArchiveThatGraphGeneratorLoads()
 		{
 			var s = new Session(70, 80);
+			var mgr = new LaplaceAnalyzer.LaptimeMgr(s.Laps);
 			InCourseFolder(dir =>
 			{
 				var rh = new ResultHelperImg();
@@ -69,7 +72,7 @@ namespace Mivalia.Tests
 				foreach (string c in s.CoordText[1]) rh.appendJsCoor(c);
 				rh.prepareBestBest();
 				foreach (string c in s.CoordText[1]) rh.appendJsCoor(c);
-				rh.laptimeMgr = new LaplaceAnalyzer.LaptimeMgr(s.Laps);
+				rh.setLaptimeMgr(mgr);
 				rh.doPdf(null);
 				string zip = (string)Assert.Single(Enumerable.Range(0, rh.getObjFilesPath().size()).Select(i => rh.getObjFilesPath().get(i)));
 				Assert.Matches(@"/202419/[0-9a-f]{32}\.zip$", zip);
@@ -81,7 +84,7 @@ namespace Mivalia.Tests
 				gen.loadFrom(zip);
 				gen.drawGraph();
 				Assert.True(File.Exists(Path.Combine(view, "graph1.png")));
-				Assert.Contains(rh.laptimeMgr.getRealBest().getLaptimeString().Trim(), File.ReadAllText(Path.Combine(view, "vals.js")));
+				Assert.Contains(mgr.getRealBest().getLaptimeString().Trim(), File.ReadAllText(Path.Combine(view, "vals.js")));
 			});
 		}
 	
@@ -97,13 +100,13 @@ namespace Mivalia.Tests
 				rh.setPoi("fuji");
 				rh.prepareRealBest();
 				foreach (string c in s.CoordText[1]) rh.appendJsCoor(c, null);
-				rh.laptimeMgr = new LaplaceAnalyzer.LaptimeMgr(s.Laps);
+				rh.setLaptimeMgr(new LaplaceAnalyzer.LaptimeMgr(s.Laps));
 				var other = new ResultHelper();
 				other.setName("Aya");
 				other.setPoi("fuji");
 				other.prepareRealBest();
 				foreach (string c in s.CoordText[0]) other.appendJsCoor(c, null);
-				other.laptimeMgr = new LaplaceAnalyzer.LaptimeMgr(s.Laps);
+				other.setLaptimeMgr(new LaplaceAnalyzer.LaptimeMgr(s.Laps));
 				rh.appendCompareResultHelper(other);
 				var os = new java.io.ByteArrayOutputStream();
 				rh.doPdf(os);
@@ -113,6 +116,15 @@ namespace Mivalia.Tests
 			byte[] bytes = File.ReadAllBytes(pdf);
 			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
 			Assert.Contains("/MediaBox[0 0 595 842]", System.Text.Encoding.ASCII.GetString(bytes));
+			// The slower lap shows only in the lap table; page text is deflated, two bytes a character.
+			string text = string.Concat(Regex.Matches(System.Text.Encoding.Latin1.GetString(bytes), "stream\r?\n").Select(m => Inflate(bytes, m.Index + m.Length)));
+			Assert.Contains(string.Concat(((LapTime)s.Laps.get(0)).getLaptimeString().Select(c => "\0" + c)), text);
+		}
+
+		private static string Inflate(byte[] bytes, int at)
+		{
+			try { return new StreamReader(new ZLibStream(new MemoryStream(bytes, at, bytes.Length - at), CompressionMode.Decompress), System.Text.Encoding.Latin1).ReadToEnd(); }
+			catch (InvalidDataException) { return ""; }
 		}
 
 		[Fact]

@@ -141,6 +141,11 @@ namespace jp.mivalia.qualator.gpsutils
 			this.poi = poi;
 		}
 
+		public virtual void setLaptimeMgr(LaplaceAnalyzer.LaptimeMgr laptimeMgr)
+		{
+			this.laptimeMgr = laptimeMgr;
+		}
+
 		public virtual void doPdf(OutputStream os)
 		{
 			try {

@@ -117,6 +117,11 @@ namespace jp.mivalia.qualator.gpsutils
             this.poi = poi;
         }
 
+        public override void setLaptimeMgr(LaplaceAnalyzer.LaptimeMgr laptimeMgr)
+        {
+            this.laptimeMgr = laptimeMgr;
+        }
+
         /// <summary>
         /// Ensures the stored base directory ends with one separator, so a folder name can be
         /// appended directly.
@@ -165,7 +170,7 @@ namespace jp.mivalia.qualator.gpsutils
                 {
                     this.gen.appendJsCoor(this.jsCoorAryBestBest);
                 }
-                // laptimeMgr must be set before this call; it starts out null.
+                // setLaptimeMgr must be called before this; laptimeMgr starts out null.
                 if (this.laptimeMgr.mLapTimeArray != null)
                 {
                     this.gen.appendAryListLapTime(this.laptimeMgr.mLapTimeArray);
