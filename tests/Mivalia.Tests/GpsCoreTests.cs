@@ -220,6 +220,7 @@ namespace Mivalia.Tests
 
 			var circuit = new LaplaceZero(input, output, csv);
 			circuit.doZeroCircuit();
+			Assert.True(circuit.getIsModified());
 			circuit.saveCalibratedData();
 			p = new Dp3BinParser(new java.io.FileInputStream(output));
 			p.parseHeader();
@@ -227,6 +228,27 @@ namespace Mivalia.Tests
 			for (string line; (line = p.readPoint()) != ""; ) lons.Add(long.Parse(line.Split(',')[1]));
 			Assert.InRange(lons[0] - 64396800, 30, 36);
 			Assert.InRange(lons[19] - (64396800 + 19 * 92), 30, 36);
+		}
+
+		[Fact]
+		public void ACalibratedLogKeepsItsDatesAcrossMidnight()
+		{
+			string dir = TestFiles.Dir("midnight");
+			var pts = new List<(int, int, int, short, short)>();
+			// 23:59:50 to 00:00:09 JST, the date table changing to the next day at the 11th fix.
+			for (int i = 0; i < 20; i++) pts.Add((i < 10 ? 2359500 + i * 10 : (i - 10) * 10, 64396800 + i * 92, 16358400, (short)360, (short)90));
+			byte[] log = TestFiles.Dp3("00a0b0c0d0e0", 20240506, pts);
+			System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(log.AsSpan(144), 20240507);
+			System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(log.AsSpan(148), 256 + 16 * 10);
+			File.WriteAllBytes(Path.Combine(dir, "in.mivalia"), log);
+			File.WriteAllText(Path.Combine(dir, "pec.csv"), "");
+			var lz = new LaplaceZero(Path.Combine(dir, "in.mivalia"), Path.Combine(dir, "out.mivalia"), Path.Combine(dir, "pec.csv"));
+			lz.doZero();
+			lz.saveCalibratedData();
+			var p = new Dp3BinParser(new java.io.FileInputStream(Path.Combine(dir, "out.mivalia")));
+			p.parseHeader();
+			// In UTC every fix falls on 2024-05-06, 14:59:50 to 15:00:09.
+			for (int i = 0; i < 20; i++) Assert.EndsWith(",060524,,,A", p.readPointAsRmc().Split('*')[0]);
 		}
 	}
 }

@@ -38,9 +38,12 @@ namespace Mivalia.Tests
 				Assert.Equal(1754, bmp.Height);
 			}
 
-			// The .dp3x itself gives the same results.
+			// The .dp3x itself, named bare in its own folder, gives the same results.
 			File.Delete(png);
-			Assert.Contains("Best 2024/05/06 12:10:02 22.914", Run(Path.Combine(dir, "run.dp3x")));
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(dir);
+			try { Assert.Contains("Best 2024/05/06 12:10:02 22.914", Run("run.dp3x")); }
+			finally { Directory.SetCurrentDirectory(cwd); }
 			Assert.True(File.Exists(png));
 		}
 

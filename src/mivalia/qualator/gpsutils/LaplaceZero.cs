@@ -300,9 +300,9 @@ namespace jp.mivalia.qualator.gpsutils
 					ymd += (int) ((global::java.lang.Long) (dateArray.get(i))).longValue();
 					bw.write(flip4(ymd));
 					allsize += 4;
-					// Offsets are stored as point indices relative to org plus the 256 header, so
-					// a date change at the third point is written as 258.
-					bw.write(flip4(256 + ((global::java.lang.Integer) (offsSecArray.get(i))).intValue()));
+					// Offsets are stored as the byte address of the record, 256 + 16 per point from
+					// org, so a date change at the third point is written as 288.
+					bw.write(flip4(256 + 16 * ((global::java.lang.Integer) (offsSecArray.get(i))).intValue()));
 					allsize += 4;
 				}
 				// Fills the unused pairs with zeros, so the pair table is always 15 * 8 = 120
@@ -807,6 +807,7 @@ namespace jp.mivalia.qualator.gpsutils
 					dLatY128 = diffHolder.diffLatY128;
 				}
 
+				isModified = true;
 				calibrate(preI, diffHolder.i, dLonX128, dLatY128, diffHolder.diffLonX128,
 					diffHolder.diffLatY128);
 				preI = diffHolder.i;

@@ -107,8 +107,8 @@ namespace jp.mivalia.qualator.gpsutils {
                 Dp3xManager.convertDp3ToDp3x(text, text3);
                 text = text3;
             }
-            // Takes the base name after the last backslash or slash.
-            pattern = Pattern.compile(".*[\\\\/](.*)\\.dp3x$", 2);
+            // Takes the base name after the last backslash or slash, if there is one.
+            pattern = Pattern.compile("(?:.*[\\\\/])?(.*)\\.dp3x$", 2);
             matcher = pattern.matcher(java.lang.CharSequence.Cast(text));
             string text4 = text;
             if (matcher.matches())
