@@ -1,5 +1,6 @@
-// Stand-in for the Java class library: java.util.Formatter and Double/Float.toString text, as a JVM
-// with the default locale ja_JP writes it, and the platform charset of a Japanese Windows PC (MS932).
+// Stand-in for the Java class library: String.format with the conversions d x X f e s (width,
+// precision and the 0 flag) and Double/Float.toString text, as a JVM with the default locale ja_JP
+// writes them, and the platform charset of a Japanese Windows PC (MS932).
 using System;
 using System.Globalization;
 using System.Text;
@@ -71,30 +72,28 @@ namespace java.lang
 			return javaToString(abs, abs.ToString("R", CultureInfo.InvariantCulture), f < 0);
 		}
 
-		private static readonly Regex spec = new Regex(@"%(\d+\$)?([-#+ 0,(]*)(\d+)?(\.\d+)?([a-zA-Z%])");
+		private static readonly Regex spec = new Regex(@"%(0?)(\d+)?(\.\d+)?([dxXfes])");
 
-		/// <summary>java.lang.String.format with the conversions d x X f e E s S c b n %.</summary>
+		/// <summary>
+		/// java.lang.String.format with the conversions d x X f e s, each with an optional width,
+		/// precision and 0 flag; the arguments are taken in order.
+		/// </summary>
 		internal static string format(string fmt, object[] args)
 		{
 			int next = 0;
 			return spec.Replace(fmt, m =>
 			{
-				char conv = m.Groups[5].Value[0];
-				if (conv == '%') return "%";
-				if (conv == 'n') return LineSeparator;
-				string flags = m.Groups[2].Value;
-				int width = m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : -1;
-				int precision = m.Groups[4].Success ? int.Parse(m.Groups[4].Value.Substring(1)) : -1;
-				object arg = m.Groups[1].Success ? args[int.Parse(m.Groups[1].Value.TrimEnd('$')) - 1] : args[next++];
+				char conv = m.Groups[4].Value[0];
+				int width = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : -1;
+				int precision = m.Groups[3].Success ? int.Parse(m.Groups[3].Value.Substring(1)) : -1;
+				object arg = args[next++];
 				string body;
 				switch (char.ToLowerInvariant(conv))
 				{
-					case 'd': body = integer(arg, flags); break;
+					case 'd': body = integer(arg); break;
 					case 'x': body = hex(arg); break;
-					case 'f': body = fixedPoint(toDouble(arg), precision < 0 ? 6 : precision, flags); break;
-					case 'e': body = scientific(toDouble(arg), precision < 0 ? 6 : precision, flags); break;
-					case 'c': body = arg == null ? "null" : arg.ToString(); break;
-					case 'b': body = arg == null ? "false" : arg is bool b ? (b ? "true" : "false") : arg.ToString(); break;
+					case 'f': body = fixedPoint(toDouble(arg), precision < 0 ? 6 : precision); break;
+					case 'e': body = scientific(toDouble(arg), precision < 0 ? 6 : precision); break;
 					default:
 						body = arg == null ? "null" : arg is bool bo ? (bo ? "true" : "false") : arg.ToString();
 						if (precision >= 0 && body.Length > precision) body = body.Substring(0, precision);
@@ -103,10 +102,9 @@ namespace java.lang
 				if (char.IsUpper(conv)) body = body.ToUpperInvariant();
 				if (width > body.Length)
 				{
-					if (flags.Contains('-')) body = body.PadRight(width);
-					else if (flags.Contains('0') && "dxfe".IndexOf(char.ToLowerInvariant(conv)) >= 0)
+					if (m.Groups[1].Value == "0" && conv != 's')
 					{
-						int sign = body.Length > 0 && (body[0] == '-' || body[0] == '+' || body[0] == ' ') ? 1 : 0;
+						int sign = body.Length > 0 && body[0] == '-' ? 1 : 0;
 						body = body.Substring(0, sign) + new string('0', width - body.Length) + body.Substring(sign);
 					}
 					else body = body.PadLeft(width);
@@ -126,25 +124,11 @@ namespace java.lang
 			}
 		}
 
-		private static string sign(bool negative, string flags) => negative ? "-" : flags.Contains('+') ? "+" : flags.Contains(' ') ? " " : "";
-
-		private static string group(string intDigits, string flags)
-		{
-			if (!flags.Contains(',')) return intDigits;
-			var sb = new global::System.Text.StringBuilder();
-			for (int i = 0; i < intDigits.Length; i++)
-			{
-				if (i > 0 && (intDigits.Length - i) % 3 == 0) sb.Append(',');
-				sb.Append(intDigits[i]);
-			}
-			return sb.ToString();
-		}
-
-		private static string integer(object arg, string flags)
+		private static string integer(object arg)
 		{
 			long v = arg is Number n ? n.longValue() : Convert.ToInt64(arg, CultureInfo.InvariantCulture);
 			string digits = v == long.MinValue ? "9223372036854775808" : global::System.Math.Abs(v).ToString(CultureInfo.InvariantCulture);
-			return sign(v < 0, flags) + group(digits, flags);
+			return (v < 0 ? "-" : "") + digits;
 		}
 
 		private static string hex(object arg)
@@ -177,7 +161,7 @@ namespace java.lang
 			return new string(d);
 		}
 
-		private static string fixedPoint(double v, int precision, string flags)
+		private static string fixedPoint(double v, int precision)
 		{
 			if (double.IsNaN(v)) return "NaN";
 			if (double.IsInfinity(v)) return v > 0 ? "Infinity" : "-Infinity";
@@ -193,10 +177,10 @@ namespace java.lang
 				else if (point <= 0) { intPart = "0"; frac = new string('0', -point) + r; }
 				else { intPart = r.Substring(0, point); frac = r.Substring(point); }
 			}
-			return sign(negative, flags) + group(intPart, flags) + (precision > 0 ? "." + frac : "");
+			return (negative ? "-" : "") + intPart + (precision > 0 ? "." + frac : "");
 		}
 
-		private static string scientific(double v, int precision, string flags)
+		private static string scientific(double v, int precision)
 		{
 			if (double.IsNaN(v)) return "NaN";
 			if (double.IsInfinity(v)) return v > 0 ? "Infinity" : "-Infinity";
@@ -213,7 +197,7 @@ namespace java.lang
 				exp = point - 1;
 			}
 			string m = mant.Substring(0, 1) + (precision > 0 ? "." + mant.Substring(1) : "");
-			return sign(negative, flags) + m + "e" + (exp < 0 ? "-" : "+") + global::System.Math.Abs(exp).ToString("00");
+			return (negative ? "-" : "") + m + "e" + (exp < 0 ? "-" : "+") + global::System.Math.Abs(exp).ToString("00");
 		}
 	}
 }

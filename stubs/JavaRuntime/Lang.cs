@@ -262,7 +262,6 @@ namespace java.lang
 	{
 		private System() { }
 		public static java.io.PrintStream @out { get; } = new java.io.PrintStream(() => Console.Out);
-		public static java.io.PrintStream err { get; } = new java.io.PrintStream(() => Console.Error);
 		public static long currentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		public static long nanoTime() => global::System.Diagnostics.Stopwatch.GetTimestamp() * (1000000000L / global::System.Diagnostics.Stopwatch.Frequency);
 	}

@@ -6,7 +6,6 @@ namespace java.nio
 {
 	public sealed class ByteOrder : java.lang.Object
 	{
-		public static readonly ByteOrder BIG_ENDIAN = new ByteOrder();
 		public static readonly ByteOrder LITTLE_ENDIAN = new ByteOrder();
 		private ByteOrder() { }
 	}

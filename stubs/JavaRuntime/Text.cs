@@ -22,7 +22,7 @@ namespace java.text
 	/// <summary>The letters y M d H m s S of Java's patterns, in the default zone.</summary>
 	public class SimpleDateFormat : DateFormat
 	{
-		private static readonly Regex letters = new Regex("y+|M+|d+|H+|m+|s+|S+|'[^']*'");
+		private static readonly Regex letters = new Regex("y+|M+|d+|H+|m+|s+|S+");
 		private readonly string pattern;
 		public SimpleDateFormat(string pattern) { this.pattern = pattern; }
 
@@ -33,7 +33,6 @@ namespace java.text
 			return letters.Replace(pattern, m =>
 			{
 				string t = m.Value;
-				if (t[0] == '\'') return t.Length == 2 ? "'" : t.Substring(1, t.Length - 2);
 				int v;
 				switch (t[0])
 				{
@@ -58,7 +57,6 @@ namespace java.text
 			{
 				rx.Append(Regex.Escape(pattern.Substring(last, m.Index - last)));
 				last = m.Index + m.Length;
-				if (m.Value[0] == '\'') { rx.Append(Regex.Escape(m.Value.Trim('\''))); continue; }
 				rx.Append(@"(\d+)");
 				order.Add(m.Value[0]);
 			}

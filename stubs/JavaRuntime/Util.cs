@@ -89,7 +89,6 @@ namespace java.util
 			else if (!TimeZoneInfo.TryFindSystemTimeZoneById(id, out tz)) tz = TimeZoneInfo.Utc;
 			return new Zone(tz);
 		}
-		internal static TimeZone getDefault() => new Zone(TimeZoneInfo.Local);
 		private sealed class Zone : TimeZone
 		{
 			private readonly TimeZoneInfo tz;
@@ -123,7 +122,7 @@ namespace java.util
 	/// <summary>A lenient Gregorian calendar in one zone; fields set are resolved when a value is next read.</summary>
 	public abstract class Calendar : java.lang.Object
 	{
-		public const int ERA = 0, YEAR = 1, MONTH = 2, WEEK_OF_YEAR = 3, DAY_OF_MONTH = 5, HOUR_OF_DAY = 11, MINUTE = 12, SECOND = 13, MILLISECOND = 14;
+		public const int YEAR = 1, MONTH = 2, WEEK_OF_YEAR = 3, DAY_OF_MONTH = 5, HOUR_OF_DAY = 11, MINUTE = 12, SECOND = 13, MILLISECOND = 14;
 		private readonly TimeZoneInfo zone;
 		private long millis;
 		private readonly int[] fields = new int[15];
@@ -144,7 +143,6 @@ namespace java.util
 			this.millis = millis;
 			dirty = false;
 			DateTime t = TimeZoneInfo.ConvertTime(DateTimeOffset.FromUnixTimeMilliseconds(millis), zone).DateTime;
-			fields[ERA] = 1;
 			fields[YEAR] = t.Year;
 			fields[MONTH] = t.Month - 1;
 			fields[DAY_OF_MONTH] = t.Day;

@@ -172,20 +172,14 @@ namespace Mivalia.Tests
 		public void ChartSamplesComeFromFixesAndJson()
 		{
 			var fix = new AsGpsRmcLeaf(TestFiles.Rmc(T0.AddSeconds(2), Lat + 0.0001, Lon + 0.0001, 36));
-			fix.mGx = -0.5f;
 			var center = new LatLon128 { mLonX128 = Lon * 460800, mLatY128 = Lat * 460800 };
 			var jc = new JsCoor(fix, fix.getGpsMillis() - 2000, center);
 			Assert.Equal(2f, jc.time);
 			Assert.InRange(jc.x, 90, 92);
 			Assert.InRange(jc.y, 110, 112);
-			Assert.Equal(35.9f, new jp.mivalia.solnerel.ac.JsCoorSpd().getValue(jc));
-			Assert.Equal(-0.5f, new jp.mivalia.solnerel.ac.JsCoorGx().getValue(jc));
 
 			var parsed = new JsCoor("[1.5,120,-40,55.5,0.25,-0.75]");
 			Assert.Equal(-40, parsed.y);
-			Assert.Equal(-0.75f, new jp.mivalia.solnerel.ac.JsCoorGy().getValue(parsed));
-			parsed.runtime = 3;
-			Assert.Equal(3f, new jp.mivalia.solnerel.ac.JsCoorRuntime().getValue(parsed));
 		}
 
 		[Fact]

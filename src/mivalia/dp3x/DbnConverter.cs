@@ -10,22 +10,6 @@ namespace jp.mivalia.dp3x
 	{
 		protected internal java.io.RandomAccessFile raf;
 
-		internal java.util.ArrayList ary;
-
-		internal int recsize;
-
-		internal java.nio.ByteBuffer buf1 = java.nio.ByteBuffer.allocate(1);
-
-		internal java.nio.ByteBuffer buf2 = java.nio.ByteBuffer.allocate(2);
-
-		internal java.nio.ByteBuffer buf3 = java.nio.ByteBuffer.allocate(3);
-
-		internal java.nio.ByteBuffer buf4 = java.nio.ByteBuffer.allocate(4);
-
-		internal java.nio.ByteBuffer buf6 = java.nio.ByteBuffer.allocate(6);
-
-		internal java.util.Calendar cal = java.util.Calendar.getInstance();
-
 		/// <summary>Reads one field of the current record into info.val and returns it.</summary>
 		public abstract double read(java.nio.ByteBuffer buf, java.io.RandomAccessFile raf, ParseInfo info);
 
@@ -34,10 +18,6 @@ namespace jp.mivalia.dp3x
 
 		/// <summary>The next sample, or null at the end of the log.</summary>
 		public abstract CrCarInfo getCrCarInfo();
-
-		public virtual void d(string msg)
-		{
-		}
 
 		/// <summary>One field of a record: its name and width in bytes, and the value last read.</summary>
 		public class ParseInfo : java.lang.Object
