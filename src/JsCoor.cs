@@ -74,10 +74,10 @@ namespace jp
 						{
 							dy *= -1.0;
 						}
-						// Metres times ten, plus 0.5, then truncated. 12.34 m gives 123; a
-						// negative value like -12.34 gives -122.9, which truncates to -122.
-						this.x = ByteCodeHelper.d2i(dx * 10.0 + 0.5);
-						this.y = ByteCodeHelper.d2i(dy * 10.0 + 0.5);
+						// Metres times ten, rounded to the nearest whole: 12.34 m gives 123 and
+						// -12.34 m gives -123.
+						this.x = ByteCodeHelper.d2i(global::System.Math.Floor(dx * 10.0 + 0.5));
+						this.y = ByteCodeHelper.d2i(global::System.Math.Floor(dy * 10.0 + 0.5));
 						// The fix stores speed as km/h times ten, so 655 becomes 65.5.
 						this.spd = (float)(rmc.m_SpdKmhx10 / 10f);
 						this.gx = rmc.mGx;

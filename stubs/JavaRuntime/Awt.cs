@@ -157,12 +157,14 @@ namespace java.awt.geom
 
 namespace javax.imageio.stream
 {
-	public interface ImageOutputStream { }
+	public interface ImageOutputStream { void close(); }
 
 	internal sealed class OutputStreamImage : java.lang.Object, ImageOutputStream
 	{
 		internal readonly java.io.OutputStream output;
 		internal OutputStreamImage(java.io.OutputStream output) { this.output = output; }
+		// As in Java, closing flushes to the destination and leaves the destination open.
+		public void close() => output.flush();
 	}
 }
 
@@ -190,6 +192,7 @@ namespace javax.imageio
 			output.output.write(png.ToArray());
 			output.output.flush();
 		}
+		public virtual void dispose() => output = null;
 	}
 
 	internal sealed class PngWriter : ImageWriter { }

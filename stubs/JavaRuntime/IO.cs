@@ -20,6 +20,11 @@ namespace java.io
 		public IOException(string message) : base(message) { }
 	}
 	public class FileNotFoundException : IOException { public FileNotFoundException(string message) : base(message) { } }
+	public class InvalidClassException : IOException
+	{
+		public InvalidClassException(string message) : base(message) { }
+	}
+
 	public class EOFException : IOException
 	{
 		public EOFException() { }

@@ -1,6 +1,7 @@
 // Stand-in for Java object serialization (java.io.ObjectOutputStream / ObjectInputStream): writes an
 // object graph (strings, arrays, ArrayList, boxed numbers and the fields of serializable classes,
-// shared objects once) and reads it back.
+// shared objects once) and reads it back; an ObjectInputFilter set on the input stream decides which
+// classes may be made.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,36 @@ namespace java.io
 		internal static Type type(string name)
 			=> Type.GetType(name) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
 			?? throw new java.lang.ClassNotFoundException(name);
+	}
+
+	/// <summary>
+	/// Java's pattern filter: patterns split by ';', each a class name, "pkg.*" (that package),
+	/// "pkg.**" (it and its subpackages) or "prefix*", with '!' to reject. The first pattern that
+	/// matches decides; a class that none matches is let through.
+	/// </summary>
+	public sealed class ObjectInputFilter
+	{
+		private readonly string[] patterns;
+		private ObjectInputFilter(string pattern) { patterns = pattern.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries); }
+
+		internal bool allows(string name)
+		{
+			foreach (string p in patterns)
+			{
+				string q = p.TrimStart('!');
+				bool match = q.EndsWith(".**") ? name.StartsWith(q.Substring(0, q.Length - 2))
+					: q.EndsWith(".*") ? name.StartsWith(q.Substring(0, q.Length - 1)) && name.IndexOf('.', q.Length - 1) < 0
+					: q.EndsWith("*") ? name.StartsWith(q.Substring(0, q.Length - 1))
+					: name == q;
+				if (match) return !p.StartsWith("!");
+			}
+			return true;
+		}
+
+		public static class Config
+		{
+			public static ObjectInputFilter createFilter(string pattern) => new ObjectInputFilter(pattern);
+		}
 	}
 
 	public class ObjectOutputStream : OutputStream
@@ -84,11 +115,22 @@ namespace java.io
 		private readonly InputStream @in;
 		private readonly List<object> handles = new List<object>();
 		private readonly BinaryReader r;
+		private ObjectInputFilter filter;
 
 		public ObjectInputStream(InputStream @in)
 		{
 			this.@in = @in;
 			r = new BinaryReader(@in.stream());
+		}
+
+		public void setObjectInputFilter(ObjectInputFilter filter) { this.filter = filter; }
+
+		private Type type(string name)
+		{
+			Type t = ObjectStreamFormat.type(name);
+			if (filter != null && !t.IsPrimitive && !filter.allows(name.Replace('+', '$')))
+				throw new InvalidClassException("filter status: REJECTED " + name);
+			return t;
 		}
 
 		public override int read() => @in.read();
@@ -128,7 +170,7 @@ namespace java.io
 				}
 				case ObjectStreamFormat.ARRAY:
 				{
-					Type et = ObjectStreamFormat.type(r.ReadString());
+					Type et = type(r.ReadString());
 					var a = Array.CreateInstance(et, r.ReadInt32());
 					handles.Add(a);
 					for (int i = 0; i < a.Length; i++) a.SetValue(value(), i);
@@ -136,7 +178,7 @@ namespace java.io
 				}
 				case ObjectStreamFormat.OBJECT:
 				{
-					Type t = ObjectStreamFormat.type(r.ReadString());
+					Type t = type(r.ReadString());
 					object obj = RuntimeHelpers.GetUninitializedObject(t);
 					handles.Add(obj);
 					var byName = ObjectStreamFormat.fields(t).ToDictionary(f => f.DeclaringType.FullName + "." + f.Name);

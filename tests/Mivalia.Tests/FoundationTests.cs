@@ -91,6 +91,7 @@ namespace Mivalia.Tests
 			var ch = new CsvHolder();
 			ch.loadCsv(path);
 			Assert.Equal(3, ch.getSize());
+			Assert.True(ch.fetch());
 			Assert.Equal(10.5, ch.get("[km/h]"));
 			Assert.True(ch.hasNext());
 			ch.fetch();
@@ -98,6 +99,12 @@ namespace Mivalia.Tests
 			Assert.Equal(-1.0, ch.get("rpm"));
 			ch.fetch();
 			Assert.Equal(0.6, ch.get("time[sec]"));
+			Assert.False(ch.fetch());
+
+			File.WriteAllText(path, "\"time[sec]\",\"rpm\"\r\n");
+			ch = new CsvHolder();
+			ch.loadCsv(path);
+			Assert.False(ch.fetch());
 		}
 
 		[Fact]

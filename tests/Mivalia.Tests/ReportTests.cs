@@ -73,6 +73,10 @@ namespace Mivalia.Tests
 				rh.prepareBestBest();
 				foreach (string c in s.CoordText[1]) rh.appendJsCoor(c);
 				rh.setLaptimeMgr(mgr);
+				var other = new ResultHelperImg();
+				other.prepareRealBest();
+				foreach (string c in s.CoordText[0]) other.appendJsCoor(c);
+				rh.appendCompareResultHelper(other);
 				rh.doPdf(null);
 				string zip = (string)Assert.Single(Enumerable.Range(0, rh.getObjFilesPath().size()).Select(i => rh.getObjFilesPath().get(i)));
 				Assert.Matches(@"/202419/[0-9a-f]{32}\.zip$", zip);
@@ -85,6 +89,13 @@ namespace Mivalia.Tests
 				gen.drawGraph();
 				Assert.True(File.Exists(Path.Combine(view, "graph1.png")));
 				Assert.Contains(mgr.getRealBest().getLaptimeString().Trim(), File.ReadAllText(Path.Combine(view, "vals.js")));
+				Assert.Contains("//cor 2", File.ReadAllText(Path.Combine(view, "vals.js")));
+
+				// A base folder that cannot be made leaves no archive listed.
+				File.WriteAllText(Path.Combine(dir, "plain"), "");
+				rh.setBaseDir(Path.Combine(dir, "plain"));
+				rh.doPdf(null);
+				Assert.Equal(0, rh.getObjFilesPath().size());
 			});
 		}
 	
@@ -121,6 +132,37 @@ namespace Mivalia.Tests
 			Assert.Contains(string.Concat(((LapTime)s.Laps.get(0)).getLaptimeString().Select(c => "\0" + c)), text);
 		}
 
+		[Fact]
+		public void ResultHelperTimesTheComparedRunAgainstTheReference()
+		{
+			var s = new Session(70, 80);
+			InCourseFolder(dir =>
+			{
+				// The reference speeds up at 2 m/s^2 from rest, so it is at s metres after sqrt(s)
+				// seconds; the compared run holds 10 m/s.
+				var rh = new ResultHelper();
+				rh.setPoi("fuji");
+				rh.prepareRealBest();
+				for (int t = 0; t <= 10; t++) rh.appendJsCoor($"[{t},{10 * t * t},0,{7.2 * t},0,0]", null);
+				rh.setLaptimeMgr(new LaplaceAnalyzer.LaptimeMgr(s.Laps));
+				var other = new ResultHelper();
+				other.setPoi("fuji");
+				other.prepareRealBest();
+				for (int t = 0; t <= 10; t++) other.appendJsCoor($"[{t},{100 * t},0,36,0,0]", null);
+				other.setLaptimeMgr(new LaplaceAnalyzer.LaptimeMgr(s.Laps));
+				rh.appendCompareResultHelper(other);
+				rh.doPdf(new java.io.ByteArrayOutputStream());
+				for (int k = 1; k < 9; k++)
+					Assert.Equal(Math.Sqrt(10 * k) - k, ((JsCoor)other.jsCoorAryRealBest.get(k)).runtime, 3);
+
+				// With no ranked lap there is nothing to report, and doPdf says so.
+				rh.setLaptimeMgr(new LaplaceAnalyzer.LaptimeMgr(new java.util.ArrayList()));
+				var os = new java.io.ByteArrayOutputStream();
+				Assert.ThrowsAny<Exception>(() => rh.doPdf(os));
+				Assert.Empty(os.toByteArray());
+			});
+		}
+
 		private static string Inflate(byte[] bytes, int at)
 		{
 			try { return new StreamReader(new ZLibStream(new MemoryStream(bytes, at, bytes.Length - at), CompressionMode.Decompress), System.Text.Encoding.Latin1).ReadToEnd(); }
@@ -146,6 +188,11 @@ namespace Mivalia.Tests
 			File.Delete(a + ".pdf");
 			new CsvGrapher().createPdfXLen(a, b, "[km/h],rpm");
 			Assert.True(new FileInfo(a + ".pdf").Length > 1000);
+
+			// A PDF that cannot be written is not passed over in silence.
+			File.Delete(a + ".pdf");
+			Directory.CreateDirectory(a + ".pdf");
+			Assert.ThrowsAny<Exception>(() => new CsvGrapher().createPdf(a, null, "[km/h],rpm"));
 		}
 	}
 }

@@ -224,10 +224,11 @@ namespace jp.mivalia.qualator.gpsutils
                 format = "%.1f";
             }
 
-            for (float y = minGrid; y <= maxGrid; y += step)
+            // Half a step of slack absorbs the error that adding a fractional step builds up.
+            for (float y = minGrid; y <= maxGrid + step / 2; y += step)
             {
                 // The zero line is drawn in black so that the sign of the values can be seen.
-                if (y == 0)
+                if (Math.Abs(y) < step / 2)
                 {
                     cb.setRGBColorStroke(0, 0, 0);
                 }
@@ -387,6 +388,10 @@ namespace jp.mivalia.qualator.gpsutils
                 string bindVariableName = lg[n];
 
                 ArrayList minmaxPair = (ArrayList) minmaxMap.get(bindVariableName);
+                if (minmaxPair == null)
+                {
+                    continue;
+                }
 
                 float min = ((java.lang.Double) minmaxPair.get(0)).floatValue();
                 float max = ((java.lang.Double) minmaxPair.get(1)).floatValue();
@@ -466,16 +471,16 @@ namespace jp.mivalia.qualator.gpsutils
 
             doc.close();
 
+            // The output name is the full input path plus ".pdf", so "run.csv" becomes
+            // "run.csv.pdf".
+            java.io.FileOutputStream fp = new java.io.FileOutputStream(owner + ".pdf");
             try
             {
-                // The output name is the full input path plus ".pdf", so "run.csv" becomes
-                // "run.csv.pdf".
-                java.io.FileOutputStream fp = new java.io.FileOutputStream(owner + ".pdf");
                 fp.write(_baos.toByteArray());
-                fp.close();
             }
-            catch (java.io.IOException)
+            finally
             {
+                fp.close();
             }
         }
 
@@ -606,6 +611,10 @@ namespace jp.mivalia.qualator.gpsutils
                 string bindVariableName = lg[n];
 
                 ArrayList minmaxPair = (ArrayList) minmaxMap.get(bindVariableName);
+                if (minmaxPair == null)
+                {
+                    continue;
+                }
 
                 float min = ((java.lang.Double) minmaxPair.get(0)).floatValue();
                 float max = ((java.lang.Double) minmaxPair.get(1)).floatValue();
@@ -845,14 +854,14 @@ namespace jp.mivalia.qualator.gpsutils
 
             doc.close();
 
+            java.io.FileOutputStream fp = new java.io.FileOutputStream(owner + ".pdf");
             try
             {
-                java.io.FileOutputStream fp = new java.io.FileOutputStream(owner + ".pdf");
                 fp.write(_baos.toByteArray());
-                fp.close();
             }
-            catch (java.io.IOException)
+            finally
             {
+                fp.close();
             }
         }
 

@@ -55,8 +55,8 @@ namespace jp.mivalia.qualator.gpsutils
 			}
 			br.close();
 			fr.close();
-			// The cursor starts on row 0, so the first row is read before any call to fetch.
-			this.index = 0;
+			// The cursor starts before row 0, so the first fetch moves onto the first row.
+			this.index = - 1;
 		}
 		
 		[LineNumberTable(new byte[]{48, 108, 104, 116, 103})]
@@ -89,8 +89,8 @@ namespace jp.mivalia.qualator.gpsutils
 				// key returns -1, the same value as an unparsable cell.
 				if (java.lang.String.instancehelper_compareTo(key, (System.String) this.header.get(i)) != 0)
 					continue;
-				// Requires loadCsv to have run and to have kept at least one row; otherwise index
-				// points past the end of values.
+				// Requires the cursor to be on a row, by fetch or setIndex; after loadCsv it stands
+				// before the first row.
 				return ((java.lang.Double) ((ArrayList) this.values.get(this.index)).get(i)).doubleValue();
 			}
 			return - 1;
@@ -117,7 +117,7 @@ namespace jp.mivalia.qualator.gpsutils
 				return false;
 			}
 			// The cursor is on the last row when index + 1 equals the row count. With no rows
-			// (size 0, index 0) this never matches, so fetch still advances.
+			// (size 0, index -1) this matches at once, so fetch never advances.
 			if (this.values.size() == index + 1)
 			{
 				return false;

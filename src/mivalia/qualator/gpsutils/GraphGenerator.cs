@@ -228,6 +228,7 @@ namespace jp.mivalia.qualator.gpsutils
 				}
 				
 				ois = new ObjectInputStream(zis);
+				ois.setObjectInputFilter(ObjectInputFilter.Config.createFilter("jp.mivalia.**;java.util.Date;!*"));
 				
 				poi            = (String)     ois.readObject();
 				jsCoorAryAry   = (ArrayList)  ois.readObject();
@@ -783,9 +784,17 @@ namespace jp.mivalia.qualator.gpsutils
 				FileOutputStream fos = new FileOutputStream(java.lang.String.format(basedir + "cource%s.png", new object[]{java.lang.Integer.valueOf(courseCnt)}), false);
 				ImageOutputStream ios = ImageIO.createImageOutputStream(fos);
 				ImageWriter writer = (ImageWriter) ImageIO.getImageWritersByFormatName("png").next();
-				writer.setOutput(ios);
-				writer.write(imGrpCourse);
-				fos.close();
+				try
+				{
+					writer.setOutput(ios);
+					writer.write(imGrpCourse);
+				}
+				finally
+				{
+					writer.dispose();
+					ios.close();
+					fos.close();
+				}
 				imGrpCourse = null;
 			}
 			catch(Exception)
@@ -1312,9 +1321,17 @@ namespace jp.mivalia.qualator.gpsutils
 				FileOutputStream fos = new FileOutputStream(filename, false);
 				ImageOutputStream ios = ImageIO.createImageOutputStream(fos);
 				ImageWriter writer = (ImageWriter) ImageIO.getImageWritersByFormatName("png").next();
-				writer.setOutput(ios);
-				writer.write(imGraph);
-				fos.close();
+				try
+				{
+					writer.setOutput(ios);
+					writer.write(imGraph);
+				}
+				finally
+				{
+					writer.dispose();
+					ios.close();
+					fos.close();
+				}
 				imGraph = null;
 			}
 			catch(Exception)
@@ -1338,12 +1355,15 @@ namespace jp.mivalia.qualator.gpsutils
 				oos.writeObject((System.Object) diffTimeArray);
 				oos.writeObject((System.Object) aryLapTime);
 				oos.writeObject((System.Object) bestbestLapTime);
+				oos.close();
 			}
 			catch(FileNotFoundException)
 			{
+				throw;
 			}
 			catch(IOException)
 			{
+				throw;
 			}
 			finally
 			{
@@ -1392,6 +1412,7 @@ namespace jp.mivalia.qualator.gpsutils
 				}
 				
 				ois = new ObjectInputStream(zis);
+				ois.setObjectInputFilter(ObjectInputFilter.Config.createFilter("jp.mivalia.**;java.util.Date;!*"));
 				
 				poi            = (String)     ois.readObject();
 				ArrayList tmpJsCoorAryAry = (ArrayList)  ois.readObject();

@@ -149,8 +149,8 @@ namespace jp.mivalia.qualator.gpsutils
 		public virtual void doPdf(OutputStream os)
 		{
 			try {
-				// Nothing appears in os until writeDocument. Every exception in this method is
-				// swallowed, so a failure leaves os empty.
+				// Nothing appears in os until writeDocument, so a failure leaves os empty and is
+				// thrown on to the caller.
 				Document document = getPdfWriter("checkout");
 				// These calls fill the BaseFont cache before drawing. getFont throws
 				// DocumentException for an unknown font type.
@@ -163,6 +163,7 @@ namespace jp.mivalia.qualator.gpsutils
 				drawGraph(document);
 				writeDocument(os, document);
 			} catch (Exception) {
+				throw;
 			}
 		}
 
@@ -187,6 +188,7 @@ namespace jp.mivalia.qualator.gpsutils
 			try {
 				os.write(_baos.toByteArray());
 			} catch (IOException) {
+				throw;
 			}
 		}
 
@@ -237,7 +239,7 @@ namespace jp.mivalia.qualator.gpsutils
 			// 凡例
 			Chunk space = new Chunk("   ", g10black);
 			// bestTimeArray.get(0) is filled by prepareLapTimeTable only when a lap-time cell
-			// ranks "1". If there is none, this throws and doPdf discards the whole report.
+			// ranks "1". If there is none, this throws out of doPdf and no report is written.
 			Chunk realBestTitle = new Chunk(java.lang.String.valueOf((object)name) + " " + secToLaptime((string)bestTimeArray.get(0)), g10black);
 			if (mIsColor) {
 				realBestTitle.setUnderline(new Color(COLOR_1_R, COLOR_1_G, COLOR_1_B), 1.5f, 0f, -3f, 0f, 0);
@@ -597,7 +599,7 @@ namespace jp.mivalia.qualator.gpsutils
 									// beyond refPrev. Solving restLen + v*t + 0.5*a*t^2 = 0 gives
 									// t = (sqrt(v^2 - 2*a*restLen) - v)/a.
 									float restLen = refPrev.len - refStart.len - ratio * refTotalLen;
-									float velocity = refCur.spd / 3.6f;
+									float velocity = refPrev.spd / 3.6f;
 									// The 0.0001 s added to the time difference keeps equal
 									// timestamps from dividing by zero.
 									float accel = (refCur.spd - refPrev.spd) * 0.2777778f * (1f / (refCur.time - refPrev.time + 0.0001f));
@@ -969,8 +971,9 @@ namespace jp.mivalia.qualator.gpsutils
 				format = "%.1f";
 			}
 			// 目盛り
-			for (float value = minGrid; value <= maxGrid; value = value + step) {
-				if (value == 0f) {
+			// Half a step of slack absorbs the error that adding a fractional step builds up.
+			for (float value = minGrid; value <= maxGrid + step / 2f; value = value + step) {
+				if (Math.Abs(value) < step / 2f) {
 					cb.setRGBColorStroke(0, 0, 0);
 					cb.setLineWidth(0.3f);
 				} else {
