@@ -186,8 +186,9 @@ namespace jp.mivalia
 					m_current_pos += 12L;
 					mMacAddress = java.lang.String.newhelper(array, 0, 12);
 				}
-				catch (global::java.io.IOException)
+				catch (global::java.io.IOException ex)
 				{
+					catchIOException(ex);
 				}
 				seek(128L);
 				m_data_origin = this.read4AsIntel();
@@ -294,7 +295,7 @@ namespace jp.mivalia
 			// previous day when the hour is below 9.
 			instance.add(11, -9);
 			string text = "RMC,";
-			text += java.lang.String.format("%d%02d%02d.%d,A,", new object[]
+			text += java.lang.String.format("%02d%02d%02d.%d,A,", new object[]
 			{
 				java.lang.Integer.valueOf(instance.get(11)),
 				java.lang.Integer.valueOf(instance.get(12)),
@@ -373,8 +374,8 @@ namespace jp.mivalia
 		}
 		
 		/// <summary>
-		/// Loops because InputStream.skip may skip fewer bytes than asked. A stream that keeps
-		/// returning 0 at its end keeps this loop running.
+		/// Loops because InputStream.skip may skip fewer bytes than asked. skip gives 0 at the end
+		/// of the stream, so a read tells the end, where this returns false, from a pause.
 		/// </summary>
 		public virtual bool skip(long size)
 		{
@@ -383,7 +384,16 @@ namespace jp.mivalia
 			{
 				try
 				{
-					skipped = (int)(skipped + mIs.skip(size - skipped));
+					long n = mIs.skip(size - skipped);
+					if (n == 0)
+					{
+						if (mIs.read() < 0)
+						{
+							return false;
+						}
+						n = 1;
+					}
+					skipped = (int)(skipped + n);
 				}
 				catch (global::java.io.IOException ex)
 				{

@@ -43,7 +43,7 @@ namespace Mivalia.Tests
 			Assert.True(p.parseHeader());
 			Assert.Equal("0123456789ab", p.getMacAddressString());
 			string rmc = p.readPointAsRmc();
-			Assert.StartsWith("$RMC,33456.7,A,3530.0000000000,N,13945.0000000000,E,54.0,90,060524,,,A*", rmc);
+			Assert.StartsWith("$RMC,033456.7,A,3530.0000000000,N,13945.0000000000,E,54.0,90,060524,,,A*", rmc);
 			Assert.Equal(TestFiles.Checksum(rmc.Substring(1, rmc.IndexOf('*') - 1)), rmc.Substring(rmc.Length - 2));
 			Assert.Equal("", p.readPointAsRmc());
 			p.close();
@@ -53,6 +53,11 @@ namespace Mivalia.Tests
 			Assert.Equal("ffffffffffff", raw.getMacAddressString());
 			Assert.Equal("1234567,64396800,16358400,1000,90", raw.readPoint());
 			Assert.Equal("", raw.readPoint());
+
+			// A log cut short inside its header ends instead of waiting for bytes that never come.
+			var cut = new Dp3BinParser(new java.io.FileInputStream(Write(bytes.AsSpan(0, 20).ToArray())));
+			Assert.True(System.Threading.Tasks.Task.Run(() => cut.parseHeader()).Wait(5000));
+			Assert.Equal("", cut.readPointAsRmc());
 		}
 
 		[Fact]

@@ -31,7 +31,10 @@ namespace Mivalia.Tests
 			AsGpsRmcLeaf mid = AsGpsRmcLeaf.getIntermidiate(120001.0, a, b);
 			Assert.Equal(a.getGpsMillis() + 500, mid.getGpsMillis());
 			Assert.Equal(16358400 + 230, mid.getLatY128());
+			var before = new AsGpsRmcLeaf(TestFiles.Rmc(T0.AddSeconds(-0.5), Lat, Lon, 36, 45));
+			Assert.Equal(1200000, AsGpsRmcLeaf.getIntermidiate(120000.0, before, a).getTimeX10());
 
+			Assert.StartsWith("$RMC,030000.5,A,", AsGpsRmcLeaf.toAsRmcString(a));
 			var back = new AsGpsRmcLeaf(AsGpsRmcLeaf.toAsRmcString(a));
 			Assert.Equal(a.getGpsMillis(), back.getGpsMillis());
 			Assert.InRange(back.getLatY128(), a.getLatY128() - 1, a.getLatY128() + 1);
@@ -40,6 +43,9 @@ namespace Mivalia.Tests
 			var gsv = new AsGpsGsvLeaf("$" + gsvBody + "*" + TestFiles.Checksum(gsvBody));
 			Assert.Equal(12, gsv.getTotalSatNum());
 			Assert.Equal(new short[] { 46, 41, 39, 45 }, new[] { gsv.getSat1SNR(), gsv.getSat2SNR(), gsv.getSat3SNR(), gsv.getSat4SNR() });
+			gsvBody = "GPGSV,3,1,12,01,40,083,,02,17,308,41,12,07,344,39,14,22,228,45";
+			gsv = new AsGpsGsvLeaf("$" + gsvBody + "*" + TestFiles.Checksum(gsvBody));
+			Assert.Equal(new short[] { 0, 41, 39, 45 }, new[] { gsv.getSat1SNR(), gsv.getSat2SNR(), gsv.getSat3SNR(), gsv.getSat4SNR() });
 		}
 
 		private sealed class CountingVisitor : ASVisitor
@@ -56,6 +62,7 @@ namespace Mivalia.Tests
 			var visitor = new CountingVisitor();
 			elements.accept(visitor);
 			AsGpsComposit rec = elements.m_gpsComposit;
+			Assert.ThrowsAny<Exception>(() => rec.reserveWorkFile(Path.Combine(dir, "missing", "work.bin")));
 			rec.reserveWorkFile(Path.Combine(dir, "work.bin"));
 			rec.setLoggerMacAddress("00a0b0c0d0e0");
 			var sent = new List<string>();

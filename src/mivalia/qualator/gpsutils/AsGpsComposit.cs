@@ -47,6 +47,7 @@ namespace jp.mivalia.qualator.gpsutils {
 			}
 			catch (java.io.FileNotFoundException)
             {
+				throw;
 			}
         }
 
@@ -132,9 +133,7 @@ namespace jp.mivalia.qualator.gpsutils {
         [LineNumberTable(new byte[] { 160, 106, 142, 96, 96, 102, 135, 167, 102, 102, 103, 110, 102, 96, 102, 96, 127, 17, 103, 108, 98, 167 })]
         private void RmcArray_add(AsGpsRmcLeaf g)
         {
-            // The count is raised before the write, so it still includes a record whose write
-            // failed.
-            this.m_current_pos++;
+            // The count is raised after the write, so it leaves out a record whose write failed.
             ByteArrayOutputStream byteArrayOutputStream = new ByteArrayOutputStream();
             DataOutputStream dataOutputStream = new DataOutputStream(byteArrayOutputStream);
             g.ToDp3BinaryAppendDate(dataOutputStream);
@@ -144,6 +143,7 @@ namespace jp.mivalia.qualator.gpsutils {
                 byteArrayOutputStream.flush();
                 byte[] array = byteArrayOutputStream.toByteArray();
                 AsGpsComposit.mRAF.write(array, 0, array.Length);
+                this.m_current_pos++;
                 dataOutputStream.close();
                 byteArrayOutputStream.close();
             }
@@ -177,9 +177,9 @@ namespace jp.mivalia.qualator.gpsutils {
                 int num6 = (a.m_timex10 - num5 * 100000) / 1000;
                 int num7 = a.m_timex10 - 1000 * (a.m_timex10 / 1000);
                 int num8 = num5 * 36000 + num6 * 600 + num7;
-                // 10 tenths is one second. Midnight wrap is not handled, so a fix after midnight
-                // never clears the list.
-                if (num8 > num4 + 10)
+                // 10 tenths is one second. A fix earlier in the day than the stop comes after
+                // midnight, which also clears the list.
+                if (num8 > num4 + 10 || num8 < num4)
                 {
                     this.m_zeroOrgRmcAry.clear();
                 }

@@ -159,7 +159,9 @@ namespace jp.mivalia.qualator.gpsutils
 			AsGpsRmcLeaf result = new AsGpsRmcLeaf(earlier);
 			result.m_LonX128 = (int)(result.m_LonX128 + ByteCodeHelper.d2l(ratio * dLon));
 			result.m_LatY128 = (int)(result.m_LatY128 + ByteCodeHelper.d2l(ratio * dLat));
-			result.m_timex10 += ByteCodeHelper.d2i(offsetSec * 10.0);
+			// Added in seconds of the day and turned back into hhmmss x 10, so that the offset
+			// carries into minutes and hours.
+			result.m_timex10 = ByteCodeHelper.d2i(convAbsSecToHHMMSS_ms(startSec + ByteCodeHelper.d2i(offsetSec * 10.0) / 10.0) * 10.0 + 0.5);
 			result.m_SpdKmhx10 = (short)ByteCodeHelper.d2i(result.m_SpdKmhx10 + (later.m_SpdKmhx10 - earlier.m_SpdKmhx10) * ratio);
 			result.mGx = (float)(result.mGx + (later.mGx - earlier.mGx) * ratio);
 			result.mGy = (float)(result.mGy + (later.mGy - earlier.mGy) * ratio);
@@ -223,9 +225,6 @@ namespace jp.mivalia.qualator.gpsutils
 			{
 				return;
 			}
-			// The index is recorded before reading, so a later call with the same index returns
-			// early even if this read failed and left zeros.
-			m_index = index;
 			int timex10 = 0;
 			int lonX = 0;
 			int latY = 0;
@@ -244,6 +243,8 @@ namespace jp.mivalia.qualator.gpsutils
 				direction = load2Raf();
 				date = load4Raf();
 				millis = load8Raf();
+				// Recorded only after a whole read, so a failed read is tried again next time.
+				m_index = index;
 			}
 			catch (IOException ex)
 			{
@@ -531,7 +532,7 @@ namespace jp.mivalia.qualator.gpsutils
 			Calendar calendar = Calendar.getInstance(TimeZone.getTimeZone("UTC"));
 			calendar.setTimeInMillis(rmc.mMillis);
 			string text = "RMC,";
-			text = new StringBuilder().append(text).append(String.format("%d%02d%02d.%d,A,", new object[] { Integer.valueOf(calendar.get(Calendar.HOUR_OF_DAY)), Integer.valueOf(calendar.get(Calendar.MINUTE)), Integer.valueOf(calendar.get(Calendar.SECOND)), Integer.valueOf(calendar.get(Calendar.MILLISECOND) / 100) })).ToString();
+			text = new StringBuilder().append(text).append(String.format("%02d%02d%02d.%d,A,", new object[] { Integer.valueOf(calendar.get(Calendar.HOUR_OF_DAY)), Integer.valueOf(calendar.get(Calendar.MINUTE)), Integer.valueOf(calendar.get(Calendar.SECOND)), Integer.valueOf(calendar.get(Calendar.MILLISECOND) / 100) })).ToString();
 			// %013.10f pads minutes to two integer digits, giving ddmm.mmmmmmmmmm. The hemisphere
 			// is always written as N and E.
 			text = new StringBuilder().append(text).append(String.format("%d%013.10f,N,", new object[] { Long.valueOf(ByteCodeHelper.d2l(latDeg)), Double.valueOf(latMin) })).ToString();

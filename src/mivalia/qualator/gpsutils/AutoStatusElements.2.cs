@@ -42,19 +42,19 @@ internal sealed class AsGpsGsvLeaf : AsGpsCommonLeaf
 				m_totalSatNum = java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(3)).intValue();
 				try
 				{
-					if (m_GpsSplit.size() > 7)
+					if (m_GpsSplit.size() > 7 && ((string)m_GpsSplit.get(7)).Length > 0)
 					{
 						m_sat1SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(7)).intValue();
 					}
-					if (m_GpsSplit.size() > 11)
+					if (m_GpsSplit.size() > 11 && ((string)m_GpsSplit.get(11)).Length > 0)
 					{
 						m_sat2SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(11)).intValue();
 					}
-					if (m_GpsSplit.size() > 15)
+					if (m_GpsSplit.size() > 15 && ((string)m_GpsSplit.get(15)).Length > 0)
 					{
 						m_sat3SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(15)).intValue();
 					}
-					if (m_GpsSplit.size() > 19)
+					if (m_GpsSplit.size() > 19 && ((string)m_GpsSplit.get(19)).Length > 0)
 					{
 						m_sat4SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(19)).intValue();
 					}

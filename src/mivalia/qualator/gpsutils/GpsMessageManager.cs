@@ -256,19 +256,18 @@ namespace jp.mivalia.qualator.gpsutils {
                         // The leading zero is stripped before parsing; the parsed value equals the
                         // two-digit form, e.g. "0A" becomes "A", which is 10.
                         int cs = unchecked(((int)(((ushort)(java.lang.Integer.parseInt(cs2, 16))))));
-                        // A mismatch notifies every command and abandons the rest of this input,
-                        // including any later lines in the same call.
+                        // A mismatch notifies every command and drops this line; later lines in
+                        // the same call are still read.
                         if ((y != cs)) {
                             for (int ii = 0; (ii < m_GpsCommandArray.size()); ii = (ii + 1)) {
                                 ((GpsCommand)(m_GpsCommandArray.get(ii))).palityErrorOccored();
                             }
-                            return;
+                            continue;
                         }
                     }
                     catch (java.lang.Exception) {
-                        // An unparsable checksum also abandons the remaining lines, without
-                        // notifying commands.
-                        return;
+                        // An unparsable checksum also drops this line, without notifying commands.
+                        continue;
                     }
                     for (int r = 0; (r < m_GpsCommandArray.size()); r = (r + 1)) {
                         ((GpsCommand)(m_GpsCommandArray.get(r))).recv(lines[j]);

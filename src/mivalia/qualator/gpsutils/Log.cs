@@ -32,9 +32,12 @@ namespace jp.mivalia.qualator.gpsutils
 			msg += "\r\n";
 			try
 			{
-				// If the file could not be opened, fos is null and this throws a
-				// NullReferenceException, which the IOException catch does not handle. Write
-				// errors are dropped without notice.
+				// If the file could not be opened, fos is null and nothing is logged. Write errors
+				// are dropped without notice.
+				if (Log.instance.fos == null)
+				{
+					return;
+				}
 				Log.instance.fos.write(java.lang.String.instancehelper_getBytes(msg));
 				Log.instance.fos.flush();
 			}

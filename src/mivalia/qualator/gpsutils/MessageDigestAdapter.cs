@@ -55,6 +55,8 @@ namespace jp.mivalia.qualator.gpsutils
             }
             catch (IOException)
             {
+                // Reset so a failed read leaves nothing behind for the next digest.
+                this.digest_.reset();
                 throw;
             }
             data = this.digest_.digest();
