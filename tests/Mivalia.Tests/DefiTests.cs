@@ -108,6 +108,13 @@ namespace Mivalia.Tests
 
 			Assert.Contains("2nd best 2024/05/06 12:00:02", ProgramTests.Run(output));
 			Assert.True(File.Exists(Path.Combine(dir, "out.0.1.png")));
+
+			// Gauges that start after the GPS log do; the fixes before them are left out.
+			File.WriteAllBytes(Path.Combine(dir, "late.dbn"), Defi(times.GetRange(5, times.Count - 5)));
+			Assert.Equal(0, new DefiConverter().convertToDp3x(Path.Combine(dir, "gps.mivalia"), Path.Combine(dir, "late.dbn"), output));
+			Assert.Equal(4500f, new Dp3xManager(new java.io.File(output)).get(times[5]).getDf_rpm());
+			Assert.Equal(DefiConverter.CODE_ERR_FILE_NOTFOUND, new DefiConverter().convertToDp3x(Path.Combine(dir, "gps.mivalia"), Path.Combine(dir, "none.dbn"), output));
+			Assert.Equal(DefiConverter.CODE_ERR_FILE_NOTFOUND, new DefiConverter().convertToDp3x(Path.Combine(dir, "none.mivalia"), Path.Combine(dir, "late.dbn"), output));
 		}
 	}
 }

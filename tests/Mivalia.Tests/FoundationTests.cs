@@ -29,6 +29,10 @@ namespace Mivalia.Tests
 			Assert.Equal(64800025L, a.getLonX128());
 			Assert.Equal(57.5f, a.getSpdKmh(), 3);
 
+			// A bad early column leaves the phone columns where they are.
+			var phone = new CrCarInfo(Sample.Replace(",10.5,", ",x,") + ",1.5,2,3,4,5,6,7,8,9");
+			Assert.Equal(1.5f, phone.getP_gx());
+
 			CrCarInfo lap = CrCarInfo.parseLineLap4Log("x,1700000000000,64800000,16358400,60.5,270.9");
 			Assert.Equal(270, lap.getDeg());
 			Assert.Null(CrCarInfo.parseLineLap4Log("x,1,2,3"));

@@ -679,6 +679,10 @@ namespace jp.mivalia.dp3x
 			DefiConverter defi = new DefiConverter();
 			
 			defi.parse(defiFile);
+			// A missing or foreign log gives its parse status, a negative code.
+			if(defi.getStatusCode()!=CODE_OK){
+				return defi.getStatusCode();
+			}
 			
 			long lastUtc = 0;
 			long lastUtcPlus = 0;
@@ -790,6 +794,10 @@ namespace jp.mivalia.dp3x
 					}else{
 						defiBuf = nullBuf;
 					}
+					// Points before the first matched record have no gauge values to take.
+					if(defiBuf.Length==0){
+						continue;
+					}
 					
 								
 					jp.mivalia.cr.model.CrCarInfo wInfo = new jp.mivalia.cr.model.CrCarInfo();
@@ -830,6 +838,7 @@ namespace jp.mivalia.dp3x
 				}
 				// The writer is closed only on the normal path. After an exception it stays open.
 				wManager.close();
+				mr.close();
             
             
 	            global::java.lang.System.@out.println("end");
@@ -837,12 +846,14 @@ namespace jp.mivalia.dp3x
 			catch (global::java.io.FileNotFoundException e)
 			{
 				e.printStackTrace();
+				return CODE_ERR_FILE_NOTFOUND;
 			}
 			catch (global::java.io.IOException e)
 			{
 				e.printStackTrace();
+				return CODE_ERR_NUL_FILE;
 			}
-			return 0;
+			return CNV_OK;
 		}
 	}
 }

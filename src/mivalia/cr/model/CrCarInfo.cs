@@ -153,6 +153,8 @@ namespace jp.mivalia.cr.model
 					// block above, a parse error here is not caught and reaches the caller.
 					if (array.Length > 24)
 					{
+						// The phone block starts at column 16 even when the block above stopped early.
+						num = 16;
 						p_gx = (float)Double.parseDouble(array[num]);
 						num++;
 						p_gy = (float)Double.parseDouble(array[num]);
