@@ -120,6 +120,15 @@ namespace Mivalia.Tests
 			Assert.Equal(new[] { PermissionMgr.ID_ALL_FRIERNDS, 10L, 20L }, Enumerable.Range(0, byId.size()).Select(i => ((FriendsList)byId.get(i)).id));
 			pm.comitWorkChanges();
 
+			// A member missing from the friends is left out; an account with no friends merges nothing.
+			Dp3Json stray = Account(77);
+			((FriendsList)stray.friendlists.get(0)).members.add(java.lang.Long.valueOf(9L));
+			merged = new PermissionMgr(stray).getMargedFriends();
+			Assert.Equal(new[] { "Aya", "Ken" }, Enumerable.Range(0, merged.size()).Select(i => ((Friend)merged.get(i)).name));
+			Dp3Json lonely = Account(77);
+			lonely.setFriends(null);
+			Assert.Null(new PermissionMgr(lonely).getMargedFriends());
+
 			int port = 18766;
 			using (var server = WebServices.Start(port))
 			{

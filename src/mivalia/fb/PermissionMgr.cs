@@ -327,7 +327,7 @@ namespace jp.mivalia.fb
 		}), Signature("()Ljava/util/ArrayList<Ljp/mivalia/fb/Friend;>;"), MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual ArrayList getMargedFriends()
 		{
-			// Returns null if there is no json, or if work has no friendlists. Otherwise the
+			// Returns null if there is no json, or if work has no friendlists or friends. Otherwise the
 			// result is the union of members of every ticked group, with no duplicates and sorted
 			// by name. As a side effect, the ticks on work.friends are changed.
 			if (this.json == null)
@@ -340,7 +340,7 @@ namespace jp.mivalia.fb
 			{
 				this.createWorkInstance();
 			}
-			if (this.work.friendlists == null)
+			if (this.work.friendlists == null || this.work.friends == null)
 			{
 				return null;
 			}
@@ -369,10 +369,8 @@ namespace jp.mivalia.fb
 							long toFriendId = ((Long)friendlist.members.get(j)).longValue();
 							Friend toFriend = this.getFriendByIdFromWork(toFriendId);
 							// getFriendByIdFromWork returns null for a member id not in
-							// work.friends. The first such null is added once, and contains()
-							// keeps later nulls out. A null in the list makes the sort below throw
-							// when it reads the name.
-							if (!margedFriendList.contains(toFriend))
+							// work.friends; such a member is left out.
+							if (toFriend != null && !margedFriendList.contains(toFriend))
 							{
 								margedFriendList.add(toFriend);
 							}

@@ -150,7 +150,8 @@ namespace jp.mivalia.solnerel.jstest
                     // pay for a full split.
                     string[] strArray = java.lang.String.instancehelper_split(str1, ",", 2);
                     long int64 = global::java.lang.Long.parseLong(strArray[0]);
-                    if (int64 > num1)
+                    // Both ends are inclusive, as in the other parsers.
+                    if (int64 >= num1 && int64 <= num2)
                     {
                         GeoJsonDmyNode geoJsonDmyNode = new GeoJsonDmyNode();
                         // The full split happens only for kept rows. It needs at least six fields,
