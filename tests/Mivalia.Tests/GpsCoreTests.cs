@@ -128,6 +128,7 @@ namespace Mivalia.Tests
 			var finish = new Pec("64396846,16358354,64396846,16358446");
 			Assert.Equal(0, start.mPecId);
 			Assert.InRange(finish.mLonX1_128, start.mLonX1_128 - 1, start.mLonX1_128 + 1);
+			Assert.Equal(finish.mLonX1_128, new Pec("64396846,16358354,64396846,16358446,90,30,60.5,20").mLonX1_128);
 			var a = new AsGpsRmcLeaf(TestFiles.Rmc(T0, Lat, Lon, 36));
 			var b = new AsGpsRmcLeaf(TestFiles.Rmc(T0.AddSeconds(1), Lat, Lon + 0.0002, 36));
 			var c = new AsGpsRmcLeaf(TestFiles.Rmc(T0.AddSeconds(2), Lat, Lon + 0.0004, 36));
@@ -229,6 +230,42 @@ namespace Mivalia.Tests
 			for (string line; (line = p.readPoint()) != ""; ) lons.Add(long.Parse(line.Split(',')[1]));
 			Assert.InRange(lons[0] - 64396800, 30, 36);
 			Assert.InRange(lons[19] - (64396800 + 19 * 92), 30, 36);
+		}
+
+		private static string Deg(double units) => (units / 460800).ToString("F9", System.Globalization.CultureInfo.InvariantCulture);
+
+		[Fact]
+		public void LaplaceZeroMatchesPassTimesAcrossAMinuteAndFallingLines()
+		{
+			string dir = TestFiles.Dir("zero2");
+			var pts = new List<(int, int, int, short, short)>();
+			// 12:00:50.0 JST onward, 1 fix a second, moving east 92 units a second.
+			for (int i = 0; i < 20; i++) pts.Add((1200500 + i % 10 * 10 + i / 10 * 500, 64396800 + i * 92, 16358400, (short)360, (short)90));
+			string input = Path.Combine(dir, "in.mivalia"), csv = Path.Combine(dir, "pec.csv"), output = Path.Combine(dir, "out.mivalia");
+			File.WriteAllBytes(input, TestFiles.Dp3("00a0b0c0d0e0", 20240506, pts));
+			// Crossed at 12:01:00.2 against a pass time of 12:00:59.8; the second line is crossed on
+			// the last segment, with no pass time near.
+			File.WriteAllText(csv, $"1,{Deg(64397738.4)},35.4999,{Deg(64397738.4)},35.5001\r\n0,12:00:59.2\r\n2,{Deg(64398502)},35.4999,{Deg(64398502)},35.5001\r\n0,12:05:00.0\r\n");
+			var lz = new LaplaceZero(input, Path.Combine(dir, "missing", "out.mivalia"), csv);
+			lz.doZero();
+			Assert.True(lz.getIsModified());
+			Assert.ThrowsAny<Exception>(() => lz.saveCalibratedData());
+
+			// A falling line (id 1) crossed at 12:00:04.76 against 12:00:04.4, with a helper line
+			// (id 2) met on time: the fixes move across the falling line, north-east.
+			pts.Clear();
+			for (int i = 0; i < 20; i++) pts.Add((1200000 + i * 10, 64396800 + i * 92, 16358400, (short)360, (short)90));
+			File.WriteAllBytes(input, TestFiles.Dp3("00a0b0c0d0e0", 20240506, pts));
+			double x0 = 64396800 + 4.76 * 92;
+			File.WriteAllText(csv, $"1,{Deg(x0 - 460)},{Deg(16358400 + 460)},{Deg(x0 + 460)},{Deg(16358400 - 460)}\r\n0,12:00:03.8\r\n2,{Deg(64396800 + 736)},35.4999,{Deg(64396800 + 736)},35.5001\r\n0,12:00:07.4\r\n");
+			var circuit = new LaplaceZero(input, output, csv);
+			circuit.doZeroCircuit();
+			circuit.saveCalibratedData();
+			var p = new Dp3BinParser(new java.io.FileInputStream(output));
+			p.parseHeader();
+			string[] first = p.readPoint().Split(',');
+			Assert.InRange(long.Parse(first[1]) - 64396800, 12, 20);
+			Assert.InRange(long.Parse(first[2]) - 16358400, 12, 20);
 		}
 
 		[Fact]

@@ -181,10 +181,10 @@ namespace jp.mivalia.qualator.gpsutils
 				return targetDiff;
 			}
 
-			// Angle of the reference line from the x axis, in the range 0..pi/2, because both
-			// differences are taken as absolute values.
-			double lineRad = global::java.lang.Math.atan2(global::java.lang.Math.abs(targetDiff.pec.mLatY1_128 - targetDiff.pec.mLatY2_128),
-				global::java.lang.Math.abs(targetDiff.pec.mLonX1_128 - targetDiff.pec.mLonX2_128));
+			// Angle of the reference line from the x axis, signed, so that a falling line is not
+			// mirrored into a rising one.
+			double lineRad = global::java.lang.Math.atan2(targetDiff.pec.mLatY1_128 - targetDiff.pec.mLatY2_128,
+				targetDiff.pec.mLonX1_128 - targetDiff.pec.mLonX2_128);
 			// Keeps the part of the target's offset perpendicular to the line; sin^2 and sin*cos
 			// form the projection onto the normal (sin, -cos).
 			double psx = (targetDiff.diffLonX128*global::java.lang.Math.pow(global::java.lang.Math.sin(lineRad), 2) -
@@ -518,8 +518,8 @@ namespace jp.mivalia.qualator.gpsutils
 						}
 						else
 						{
-							// The backward search reads k + 1, which at k = i + 1 is i + 2.
-							for (int k = i + 1; k > 0; --k)
+							// The backward search starts at the crossing's own segment, i to i + 1.
+							for (int k = i; k >= 0; --k)
 							{
 								t0_rmc = (AsGpsRmcLeaf) m_RmcArray.get(k);
 								t1_rmc = (AsGpsRmcLeaf) m_RmcArray.get(k + 1);
@@ -703,7 +703,7 @@ namespace jp.mivalia.qualator.gpsutils
 						}
 						else
 						{
-							for (int k = i + 1; k > 0; --k)
+							for (int k = i; k >= 0; --k)
 							{
 								t0_rmc = (AsGpsRmcLeaf) m_RmcArray.get(k);
 								t1_rmc = (AsGpsRmcLeaf) m_RmcArray.get(k + 1);
@@ -829,8 +829,7 @@ namespace jp.mivalia.qualator.gpsutils
 		{
 			try
 			{
-				// Overwrites the output file. An IOException is swallowed, so a failed save is
-				// silent.
+				// Overwrites the output file. A failed save is thrown on to the caller.
 				FileOutputStream aout = new FileOutputStream(output, false);
 				DataOutputStream bw = new DataOutputStream(aout);
 				this.ToDp3Binary(bw, 0, m_RmcArray.size());
@@ -838,6 +837,7 @@ namespace jp.mivalia.qualator.gpsutils
 			}
 			catch (IOException)
 			{
+				throw;
 			}
 		}
 
@@ -1008,10 +1008,10 @@ namespace jp.mivalia.qualator.gpsutils
 
 				for (int i = 0; i < timeAry.size(); ++i)
 				{
-					// The difference is taken between HHMMSS-encoded values, so it equals seconds
-					// only when both times share the same minute.
+					// HHMMSS-encoded values are turned into seconds of the day before they are
+					// compared, so that times on either side of a minute are seconds apart.
 					double dSec =
-						global::java.lang.Math.abs(hhmmss.doubleValue() - ((global::java.lang.Double) (timeAry.get(i))).doubleValue());
+						global::java.lang.Math.abs(AsGpsRmcLeaf.convHHMMSS_msToAbsSec(hhmmss.doubleValue()) - AsGpsRmcLeaf.convHHMMSS_msToAbsSec(((global::java.lang.Double) (timeAry.get(i))).doubleValue()));
 					if (cossSec <= dSec)
 					{
 						continue;

@@ -260,10 +260,9 @@ namespace jp.mivalia.qualator.gpsutils
 			{
 				return;
 			}
-			// A '.' anywhere in the string picks degrees for all four coordinates; without one
-			// they are read as whole 1/128 arc-second values. A decimal in the optional speed
-			// fields alone also switches the mode.
-			if (java.lang.String.instancehelper_contains(pec, global::java.lang.CharSequence.Cast(".")))
+			// A '.' in the four coordinates picks degrees for all of them; without one they are
+			// read as whole 1/128 arc-second values. The optional speed fields do not count.
+			if (java.lang.String.instancehelper_contains(array[0] + array[1] + array[2] + array[3], global::java.lang.CharSequence.Cast(".")))
 			{
 				this.setPecByDeg(java.lang.Double.parseDouble(array[0]), java.lang.Double.parseDouble(array[1]), java.lang.Double.parseDouble(array[2]), java.lang.Double.parseDouble(array[3]));
 			}
