@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using jp.mivalia.cr.model;
 using jp.mivalia.dp3x;
 using jp.mivalia.qualator.gpsutils;
@@ -45,6 +46,19 @@ namespace Mivalia.Tests
 			try { Assert.Contains("Best 2024/05/06 12:10:02 22.914", Run("run.dp3x")); }
 			finally { Directory.SetCurrentDirectory(cwd); }
 			Assert.True(File.Exists(png));
+
+			// An hour later two runs start 20 m behind and end past the same stop, 3 and 7 m to
+			// the north: they join the first course. Two hours later one run starts 1 km north,
+			// a second course.
+			var pts = new List<(int timex10, int lon, int lat, short spd, short dir)>(TestFiles.Runs(3.0, 3.3, 2.8));
+			int len = pts.Max(p => p.lon) - 64396800;
+			foreach (var p in TestFiles.Runs(3.0, 3.1)) pts.Add((p.timex10 + 100000, 64396800 - 101 + (int)Math.Round((p.lon - 64396800) * (len + 131.0) / len), p.lat + (p.timex10 < 1210000 ? 29 : 12), p.spd, p.dir));
+			foreach (var p in TestFiles.Runs(3.0)) pts.Add((p.timex10 + 200000, p.lon, p.lat + 4151, p.spd, p.dir));
+			dir = TestFiles.Dir("courses");
+			log = Path.Combine(dir, "run.mivalia");
+			File.WriteAllBytes(log, TestFiles.Dp3("00a0b0c0d0e0", 20240506, pts));
+			Assert.Contains("2nd best 2024/05/06 13:00:02", Run(log));
+			Assert.True(File.Exists(Path.Combine(dir, "run.1.1.png")));
 		}
 
 		[Fact]

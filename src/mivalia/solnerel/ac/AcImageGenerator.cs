@@ -469,9 +469,17 @@ namespace jp.mivalia.solnerel.ac
 					java.io.FileOutputStream fos = new java.io.FileOutputStream(java.lang.String.format(basedir + drawPath + "%s.png", new object[] { java.lang.Integer.valueOf(courseCnt) }), false);
 					javax.imageio.stream.ImageOutputStream ios = javax.imageio.ImageIO.createImageOutputStream(fos);
 					javax.imageio.ImageWriter writer = (javax.imageio.ImageWriter)javax.imageio.ImageIO.getImageWritersByFormatName("png").next();
-					writer.setOutput(ios);
-					writer.write(imGrpCourse);
-					fos.close();
+					try
+					{
+						writer.setOutput(ios);
+						writer.write(imGrpCourse);
+					}
+					finally
+					{
+						writer.dispose();
+						ios.close();
+						fos.close();
+					}
 					imGrpCourse = null;
 				}
 			}
@@ -735,6 +743,11 @@ namespace jp.mivalia.solnerel.ac
 					break;
 				}
 				chartXSplitNum++;
+			}
+			// When four columns fit, the loop ends one past them, on the count last measured.
+			if (chartXSplitNum == 5)
+			{
+				chartXSplitNum = 4;
 			}
 			if (chartXSplitNum == 0)
 			{
@@ -1332,9 +1345,8 @@ namespace jp.mivalia.solnerel.ac
                 {
                     return 1;
                 }
-                // The difference is cast to int, so lap times differing by less than 1 ms compare
-                // equal and a difference beyond the int range wraps to the wrong sign.
-                return (int)(o1.laptime_ms - o2.laptime_ms);
+                // The sign of the difference, so that any two different lap times are ordered.
+                return global::System.Math.Sign(o1.laptime_ms - o2.laptime_ms);
             }
 
             public virtual int compare(object obj1, object obj2)

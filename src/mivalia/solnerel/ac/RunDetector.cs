@@ -664,6 +664,8 @@ namespace jp.mivalia.solnerel.ac
 			{
 				cpPos = refInfo.cpAry.size() - 1;
 				checkPoint = (RunDetector.CheckPoint)refInfo.cpAry.get(cpPos);
+				minSpdKmh = (float)(checkPoint.spdKmh * 0.6);
+				maxSpdKmh = (float)(checkPoint.spdKmh * 1.4);
 				for (time = info.unixtimems_start; time <= info.unixtimems_stop - this.mgr.getInterval(); time += this.mgr.getInterval())
 				{
 					nextInfo.overwrite(this.mgr.get(time + this.mgr.getInterval()));
@@ -789,13 +791,13 @@ namespace jp.mivalia.solnerel.ac
 				AcImageGenerator acImageGenerator = new AcImageGenerator();
 				if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).infoAry.size() != 0)
 				{
-					if (((java.util.ArrayList)this.aryAttackInfo.get(i)).size() != 0)
+					if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).aryAttackInfo.size() != 0)
 					{
 						if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).@base.cpAry.size() > 2)
 						{
 							try
 							{
-								acImageGenerator.setResultInfoSet((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i), (java.util.ArrayList)this.aryAttackInfo.get(i), java.lang.String.format("course%d_", new object[]
+								acImageGenerator.setResultInfoSet((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i), ((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).aryAttackInfo, java.lang.String.format("course%d_", new object[]
 								{
 									java.lang.Integer.valueOf(i)
 								}));
@@ -818,13 +820,13 @@ namespace jp.mivalia.solnerel.ac
 				acImageGenerator.setBaseDir(outdir);
 				if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).infoAry.size() != 0)
 				{
-					if (((java.util.ArrayList)this.aryAttackInfo.get(i)).size() != 0)
+					if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).aryAttackInfo.size() != 0)
 					{
 						if (((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).@base.cpAry.size() > 2)
 						{
 							try
 							{
-								acImageGenerator.setResultInfoSet((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i), (java.util.ArrayList)this.aryAttackInfo.get(i), java.lang.String.format("%s.%d.", new object[]
+								acImageGenerator.setResultInfoSet((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i), ((RunDetector.ResultInfoSet)this.aryResultInfoSet.get(i)).aryAttackInfo, java.lang.String.format("%s.%d.", new object[]
 								{
 									fileprefix,
 									java.lang.Integer.valueOf(i)
@@ -1026,6 +1028,11 @@ namespace jp.mivalia.solnerel.ac
 						{
 							RunDetector.AttackInfo target = (RunDetector.AttackInfo)((java.util.ArrayList)this.aryAttackInfo.get(m)).get(n);
 							double crossTime = this.getCrossTime(target.unixtimems_start, target.unixtimems_stop, baseInfo.startpec);
+							// A run that never crosses the base start line keeps its own start.
+							if (crossTime == 0.0)
+							{
+								continue;
+							}
 							jp.mivalia.cr.model.CrCarInfo startInfo = this.mgr.get(global::IKVM.Runtime.ByteCodeHelper.d2l(crossTime));
 							double minSpdKmh = startInfo.getSpdKmh();
 							long minSpdTime = startInfo.getUnixtime();
@@ -1138,6 +1145,7 @@ namespace jp.mivalia.solnerel.ac
 				resultInfoSet.infoAry = resultAry;
 				resultInfoSet.@base = baseInfo;
 				java.util.ArrayList group = (java.util.ArrayList)this.aryAttackInfo.get(i2);
+				resultInfoSet.aryAttackInfo = group;
 				RunDetector.AttackInfoStartTimeComparator comparator = new RunDetector.AttackInfoStartTimeComparator(this);
 				// Sorted by start time so the last entry is "Latest". The group is re-sorted by
 				// lap time and by each sector, then restored to start order at the end.
@@ -1193,6 +1201,8 @@ namespace jp.mivalia.solnerel.ac
 		{
 			public java.util.ArrayList infoAry;
 			public RunDetector.AttackInfo @base;
+			// The group's runs; groups without a result set are skipped, so indexes differ.
+			public java.util.ArrayList aryAttackInfo;
 			public java.util.ArrayList aryAryJsCoor;
 			public jp.mivalia.qualator.gpsutils.LatLon128 center;
 			public double rotation_deg;
