@@ -64,32 +64,10 @@ namespace Mivalia.Tests
 		[Fact]
 		public void ARunThatMissesACheckpointIsStillTimedAtTheLast()
 		{
-			// Fixes every 0.2 s eastward from a standstill; each leg speeds up at 3 m/s^2 to its top
-			// (m/s), holds it, and brakes at 8 m/s^2 to its low; then the car stops and waits.
-			var pts = new List<(int, int, int, short, short)>();
-			void drive(double t, params (double top, double hold, double low)[] legs)
-			{
-				double x = 0, v = 0;
-				void add(double seconds, double a, double until)
-				{
-					for (double s = 0; s < seconds - 1e-9; s += 0.2, t += 0.2, x += v * 0.2, v = a > 0 ? Math.Min(until, v + a * 0.2) : Math.Max(until, v + a * 0.2))
-					{
-						int tenths = (int)Math.Round(t * 10);
-						pts.Add((tenths / 36000 * 100000 + tenths / 600 % 60 * 1000 + tenths % 600, 64396800 + (int)Math.Round(x * 460800 / 90710.0), 16358400, (short)Math.Round(v * 36), (short)90));
-					}
-				}
-				add(0.4, 0, 0);
-				foreach (var leg in legs)
-				{
-					add((leg.top - v) / 3 + leg.hold, 3, leg.top);
-					add(2, -8, leg.low);
-				}
-				add(4, -5, 0);
-				add(8, 0, 0);
-			}
 			// The second line is passed at 40 km/h, too slow for it, and the last at 40 km/h, its own speed.
-			drive(12 * 3600, (22.2, 2, 8.33), (11.1, 16, 5.5));
-			drive(12 * 3600 + 600, (22.2, 2, 8.33), (22.2, 2, 8.33), (11.1, 2, 5.5));
+			var pts = new List<(int, int, int, short, short)>();
+			TestFiles.Drive(pts, 12 * 3600, 3, (22.2, 2, 8.33), (11.1, 16, 5.5));
+			TestFiles.Drive(pts, 12 * 3600 + 600, 3, (22.2, 2, 8.33), (22.2, 2, 8.33), (11.1, 2, 5.5));
 			string log = Path.Combine(TestFiles.Dir("missed"), "run.mivalia");
 			File.WriteAllBytes(log, TestFiles.Dp3("00a0b0c0d0e0", 20240506, pts));
 			string run = Run(log).Split('\n').Single(l => l.Contains("12:00:00") && l.Contains("UNDEF"));

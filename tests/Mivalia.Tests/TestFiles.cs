@@ -44,30 +44,38 @@ namespace Mivalia.Tests
 		{
 			var pts = new List<(int, int, int, short, short)>();
 			for (int r = 0; r < accel.Length; r++)
-			{
-				double t = 12 * 3600 + r * 600, x = 0, v = 0;
-				void add(double seconds, double a, double until)
-				{
-					for (double s = 0; s < seconds - 1e-9; s += 0.2)
-					{
-						int tenths = (int)Math.Round(t * 10);
-						int timex10 = tenths / 36000 * 100000 + tenths / 600 % 60 * 1000 + tenths % 600;
-						pts.Add((timex10, 64396800 + (int)Math.Round(x * 460800 / 90710.0), 16358400, (short)Math.Round(v * 36), (short)90));
-						t += 0.2;
-						x += v * 0.2;
-						v = a > 0 ? Math.Min(until, v + a * 0.2) : Math.Max(until, v + a * 0.2);
-					}
-				}
-				add(0.4, 0, 0);
-				for (int cp = 0; cp < 3; cp++)
-				{
-					add((22.2 - v) / accel[r] + 2, accel[r], 22.2);
-					add(2, -8, 8.33);
-				}
-				add(4, -5, 0);
-				add(8, 0, 0);
-			}
+				Drive(pts, 12 * 3600 + r * 600, accel[r], (22.2, 2, 8.33), (22.2, 2, 8.33), (22.2, 2, 8.33));
 			return pts;
+		}
+
+		/// <summary>
+		/// Adds fixes every 0.2 s eastward along 35.5 N from a standstill at 139.75 E, from t seconds
+		/// after midnight JST: each leg speeds up at accel m/s^2 to its top (m/s), holds it hold
+		/// seconds and brakes at 8 m/s^2 to its low; then the car stops and waits.
+		/// </summary>
+		public static void Drive(List<(int, int, int, short, short)> pts, double t, double accel, params (double top, double hold, double low)[] legs)
+		{
+			double x = 0, v = 0;
+			void add(double seconds, double a, double until)
+			{
+				for (double s = 0; s < seconds - 1e-9; s += 0.2)
+				{
+					int tenths = (int)Math.Round(t * 10);
+					int timex10 = tenths / 36000 * 100000 + tenths / 600 % 60 * 1000 + tenths % 600;
+					pts.Add((timex10, 64396800 + (int)Math.Round(x * 460800 / 90710.0), 16358400, (short)Math.Round(v * 36), (short)90));
+					t += 0.2;
+					x += v * 0.2;
+					v = a > 0 ? Math.Min(until, v + a * 0.2) : Math.Max(until, v + a * 0.2);
+				}
+			}
+			add(0.4, 0, 0);
+			foreach (var leg in legs)
+			{
+				add((leg.top - v) / accel + leg.hold, accel, leg.top);
+				add(2, -8, leg.low);
+			}
+			add(4, -5, 0);
+			add(8, 0, 0);
 		}
 
 		/// <summary>A DP3 (.mivalia) log: 256-byte header, then 16-byte big-endian records (time as JST hhmmss x 10, lon, lat in 1/128", km/h x 10, degrees).</summary>
