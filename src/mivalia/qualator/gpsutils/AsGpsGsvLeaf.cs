@@ -4,17 +4,6 @@ namespace jp.mivalia.qualator.gpsutils
 {
 
 [IKVM.Attributes.SourceFileAttribute("AutoStatusElements.java")]
-public abstract class ASVisitor : java.lang.Object
-{
-	public abstract void visit(AutoStatusElements elements);
-
-	[IKVM.Attributes.LineNumberTableAttribute(231)]
-	internal ASVisitor()
-	{
-	}
-}
-
-[IKVM.Attributes.SourceFileAttribute("AutoStatusElements.java")]
 [IKVM.Attributes.ModifiersAttribute(IKVM.Attributes.Modifiers.Super)]
 internal sealed class AsGpsGsvLeaf : AsGpsCommonLeaf
 {
@@ -37,26 +26,26 @@ internal sealed class AsGpsGsvLeaf : AsGpsCommonLeaf
 			split(s);
 			if (isParityOk(s))
 			{
-				m_totalMsgNum = java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(1)).intValue();
-				m_messageId = java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(2)).intValue();
-				m_totalSatNum = java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(3)).intValue();
+				m_totalMsgNum = java.lang.Integer.valueOf((string)m_GpsSplit.get(1)).intValue();
+				m_messageId = java.lang.Integer.valueOf((string)m_GpsSplit.get(2)).intValue();
+				m_totalSatNum = java.lang.Integer.valueOf((string)m_GpsSplit.get(3)).intValue();
 				try
 				{
 					if (m_GpsSplit.size() > 7 && ((string)m_GpsSplit.get(7)).Length > 0)
 					{
-						m_sat1SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(7)).intValue();
+						m_sat1SNR = (short)java.lang.Integer.valueOf((string)m_GpsSplit.get(7)).intValue();
 					}
 					if (m_GpsSplit.size() > 11 && ((string)m_GpsSplit.get(11)).Length > 0)
 					{
-						m_sat2SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(11)).intValue();
+						m_sat2SNR = (short)java.lang.Integer.valueOf((string)m_GpsSplit.get(11)).intValue();
 					}
 					if (m_GpsSplit.size() > 15 && ((string)m_GpsSplit.get(15)).Length > 0)
 					{
-						m_sat3SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(15)).intValue();
+						m_sat3SNR = (short)java.lang.Integer.valueOf((string)m_GpsSplit.get(15)).intValue();
 					}
 					if (m_GpsSplit.size() > 19 && ((string)m_GpsSplit.get(19)).Length > 0)
 					{
-						m_sat4SNR = (short)java.lang.Integer.valueOf((string)(object)m_GpsSplit.get(19)).intValue();
+						m_sat4SNR = (short)java.lang.Integer.valueOf((string)m_GpsSplit.get(19)).intValue();
 					}
 				}
 				catch (java.lang.Exception)
