@@ -24,27 +24,19 @@ namespace jp.mivalia
 			}
 		}
 		
-		#endregion
-		
-		#region Methods
-		
 		protected internal virtual void init()
 		{
 			m_eof_address = 0L;
 			m_current_pos = 0L;
 			m_data_origin = 0L;
-			m_stat = 0;
+			m_stat = ST_NO_OP;
 			m_error_msg = "";
 		}
-		
-		#endregion
-		
-		#region Methods
 		
 		private void catchIOException(java.io.IOException ex)
 		{
 			m_error_msg = ex.toString();
-			m_stat = -1;
+			m_stat = ST_ERROR_IOEXCEPTION;
 		}
 		
 		/// <summary>
@@ -120,7 +112,7 @@ namespace jp.mivalia
 		public Dp3BinParser(global::java.io.InputStream @is)
 		{
 			this.mIs = null;
-			this.m_stat = 0;
+			this.m_stat = ST_NO_OP;
 			this.m_error_msg = "";
 			this.mMacAddress = "";
 			this.mBuffer = null;
@@ -139,7 +131,7 @@ namespace jp.mivalia
 		public Dp3BinParser(global::java.io.InputStream @is, bool isDpr)
 		{
 			this.mIs = null;
-			this.m_stat = 0;
+			this.m_stat = ST_NO_OP;
 			this.m_error_msg = "";
 			this.mMacAddress = "";
 			this.mBuffer = null;
@@ -165,9 +157,8 @@ namespace jp.mivalia
 				seek(m_data_origin);
 				mDateMgr = new Dp3BinParser.DateOffsetMgr(this);
 				global::java.util.Calendar instance = global::java.util.Calendar.getInstance();
-				// Calendar fields 1, 2 and 5 are YEAR, MONTH (counted from 0) and DAY_OF_MONTH,
-				// packed as yyyymmdd.
-				int today = instance.get(1) * 10000 + (instance.get(2) + 1) * 100 + instance.get(5);
+				// MONTH counts from 0; the date is packed as yyyymmdd.
+				int today = instance.get(global::java.util.Calendar.YEAR) * 10000 + (instance.get(global::java.util.Calendar.MONTH) + 1) * 100 + instance.get(global::java.util.Calendar.DAY_OF_MONTH);
 				mDateMgr.appendDateOffset(today, 0);
 				return true;
 			}
@@ -283,24 +274,24 @@ namespace jp.mivalia
 			// replaced.
 			if (yyyymmdd != 0)
 			{
-				instance.set(1, year);
-				instance.set(2, month - 1);
-				instance.set(5, day);
+				instance.set(global::java.util.Calendar.YEAR, year);
+				instance.set(global::java.util.Calendar.MONTH, month - 1);
+				instance.set(global::java.util.Calendar.DAY_OF_MONTH, day);
 			}
-			instance.set(11, hour);
-			instance.set(12, minute);
-			instance.set(13, second);
-			instance.set(14, millis);
+			instance.set(global::java.util.Calendar.HOUR_OF_DAY, hour);
+			instance.set(global::java.util.Calendar.MINUTE, minute);
+			instance.set(global::java.util.Calendar.SECOND, second);
+			instance.set(global::java.util.Calendar.MILLISECOND, millis);
 			// Subtracting nine hours after the date is set lets the calendar roll back to the
 			// previous day when the hour is below 9.
-			instance.add(11, -9);
+			instance.add(global::java.util.Calendar.HOUR_OF_DAY, -9);
 			string text = "RMC,";
 			text += java.lang.String.format("%02d%02d%02d.%d,A,", new object[]
 			{
-				java.lang.Integer.valueOf(instance.get(11)),
-				java.lang.Integer.valueOf(instance.get(12)),
-				java.lang.Integer.valueOf(instance.get(13)),
-				java.lang.Integer.valueOf(instance.get(14) / 100)
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.HOUR_OF_DAY)),
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.MINUTE)),
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.SECOND)),
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.MILLISECOND) / 100)
 			});
 			text += java.lang.String.format("%d%013.10f,N,", new object[]
 			{
@@ -322,9 +313,9 @@ namespace jp.mivalia
 			// negative value.
 			text += java.lang.String.format("%02d%02d%02d,,,A", new object[]
 			{
-				java.lang.Integer.valueOf(instance.get(5)),
-				java.lang.Integer.valueOf(instance.get(2) + 1),
-				java.lang.Integer.valueOf(instance.get(1) - 2000)
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.DAY_OF_MONTH)),
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.MONTH) + 1),
+				java.lang.Integer.valueOf(instance.get(global::java.util.Calendar.YEAR) - 2000)
 			});
 			// The checksum covers only the text between '$' and '*', as NMEA requires.
 			return "$" + text + "*" + global::jp.mivalia.Dp3BinParser.GetCheckSum(text);
@@ -488,9 +479,9 @@ namespace jp.mivalia
 				return mDateYYYYMMDD;
 			}
 			
-			public virtual void setDateYYYYMMDD(int mDateYYMMDD)
+			public virtual void setDateYYYYMMDD(int yyyymmdd)
 			{
-				mDateYYYYMMDD = mDateYYMMDD;
+				mDateYYYYMMDD = yyyymmdd;
 			}
 			
 			public virtual int getAddress()
