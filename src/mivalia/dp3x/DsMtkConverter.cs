@@ -45,35 +45,35 @@ namespace jp.mivalia.dp3x
             // of the shared buffer.
             byteBuffer.rewind();
             byteBuffer.clear();
-            long num = 0L;
+            long value = 0L;
             switch (parseInfo.size)
             {
                 case 1:
                     randomAccessFile.read(byteBuffer.array(), 0, parseInfo.size);
-                    num = (sbyte) byteBuffer.get();
+                    value = (sbyte) byteBuffer.get();
                     break;
 
                 case 2:
                     randomAccessFile.read(byteBuffer.array(), 0, parseInfo.size);
-                    num = byteBuffer.getShort();
+                    value = byteBuffer.getShort();
                     break;
 
                 case 3:
                     // A 3-byte value goes into bytes 1 to 3 of a 4-byte buffer and is read back as
                     // a full int.
                     randomAccessFile.read(byteBuffer.array(), 1, parseInfo.size);
-                    num = byteBuffer.getInt();
+                    value = byteBuffer.getInt();
                     break;
 
                 case 4:
                     randomAccessFile.read(byteBuffer.array(), 0, parseInfo.size);
-                    num = byteBuffer.getInt();
+                    value = byteBuffer.getInt();
                     break;
             }
             // The decoded value is also kept on the ParseInfo, so the same object holds the last
             // value read.
-            parseInfo.val = (double) num;
-            return num;
+            parseInfo.val = value;
+            return value;
         }
 
         [LineNumberTable(new byte[] { 
@@ -88,15 +88,15 @@ namespace jp.mivalia.dp3x
             // The search gives up once the read position passes 0x2800 (10240) bytes beyond where
             // it began, so a file with no marker near the start fails fast instead of being
             // scanned to the end.
-            long num2 = filePointer + 0x2800L;
+            long limit = filePointer + 0x2800L;
             while (true)
             {
-                int num;
-                int num3;
+                int marker;
+                int next;
                 try
                 {
-                    num = this.raf.readInt();
-                    num3 = this.raf.readInt();
+                    marker = this.raf.readInt();
+                    next = this.raf.readInt();
                 }
                 catch (java.io.EOFException)
                 {
@@ -108,7 +108,7 @@ namespace jp.mivalia.dp3x
                 // A record block starts at a 4-byte marker that is not immediately followed by the
                 // padding value; the returned position skips the marker, so the caller lands on
                 // the first record byte.
-                if ((num == -1145324613) && (num3 != -1431655766))
+                if ((marker == -1145324613) && (next != -1431655766))
                 {
                     filePointer += 4L;
                     break;
@@ -123,7 +123,7 @@ namespace jp.mivalia.dp3x
                     filePointer = -1L;
                     break;
                 }
-                if (this.raf.getFilePointer() > num2)
+                if (this.raf.getFilePointer() > limit)
                 {
                     filePointer = -1L;
                     break;
@@ -144,18 +144,18 @@ namespace jp.mivalia.dp3x
         [Throws(new string[] { "java.io.IOException" })]
         public virtual CrCarInfo getCrCarInfo()
         {
-            long num = this.raf.getFilePointer();
+            long start = this.raf.getFilePointer();
             // The first int of a record is peeked and then un-read: an all-ones value or the
             // padding value means this is not a record but the gap before the next block.
-            int num2 = this.raf.readInt();
-            if ((num2 == -1) || (num2 == -1431655766))
+            int first = this.raf.readInt();
+            if ((first == -1) || (first == -1431655766))
             {
-                long num3;
+                long origin;
                 // After a gap, the next marker is searched for and parsing retries there; null
                 // means no further block, which ends the track.
-                if ((num3 = this.seekNodeOrigine()) >= 0L)
+                if ((origin = this.seekNodeOrigine()) >= 0L)
                 {
-                    this.raf.seek(num3);
+                    this.raf.seek(origin);
                     // Recursion goes one level per gap crossed; each level begins at a later
                     // position, so it ends.
                     return this.getCrCarInfo();
@@ -164,13 +164,13 @@ namespace jp.mivalia.dp3x
             }
             // Restores the peeked position so the field parsers read the record from its first
             // byte.
-            this.raf.seek(num);
-            double num4 = 0.0;
-            double num5 = 0.0;
-            double num6 = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
-            double num9 = 0.0;
+            this.raf.seek(start);
+            double utc = 0.0;
+            double ms = 0.0;
+            double lat = 0.0;
+            double lon = 0.0;
+            double speed = 0.0;
+            double height = 0.0;
             // Fields must be read in the order prepare() built the list, because each parser
             // consumes its own width from the file; a skipped or reordered field would shift every
             // later value.
@@ -179,35 +179,35 @@ namespace jp.mivalia.dp3x
                 ParseInfo info = (ParseInfo) this.ary.get(i);
                 // Fields without a matching key below (valid, hdop, nsat and so on) are still
                 // read, only to advance past their bytes.
-                double num11 = (double) info.parse(this.raf);
+                double value = info.parse(this.raf);
                 if (java.lang.String.instancehelper_compareTo(info.key, "utc") == 0)
                 {
-                    num4 = num11;
+                    utc = value;
                     continue;
                 }
                 if (java.lang.String.instancehelper_compareTo(info.key, "latitude") == 0)
                 {
-                    num6 = num11;
+                    lat = value;
                     continue;
                 }
                 if (java.lang.String.instancehelper_compareTo(info.key, "longitude") == 0)
                 {
-                    num7 = num11;
+                    lon = value;
                     continue;
                 }
                 if (java.lang.String.instancehelper_compareTo(info.key, "speed") == 0)
                 {
-                    num8 = num11;
+                    speed = value;
                     continue;
                 }
                 if (java.lang.String.instancehelper_compareTo(info.key, "ms") == 0)
                 {
-                    num5 = num11;
+                    ms = value;
                     continue;
                 }
                 if (java.lang.String.instancehelper_compareTo(info.key, "height") == 0)
                 {
-                    num9 = num11;
+                    height = value;
                 }
             }
             // Each record ends with two extra bytes that are read and dropped so the next call
@@ -215,22 +215,22 @@ namespace jp.mivalia.dp3x
             this.raf.readShort();
             // The fields default to 0.0, not NaN, so a field absent from the header yields zero
             // here; NaN can only come from a float or double read as NaN from the file.
-            if ((double.IsNaN(num4) || double.IsNaN(num6)) || (double.IsNaN(num7) || double.IsNaN(num8)))
+            if ((double.IsNaN(utc) || double.IsNaN(lat)) || (double.IsNaN(lon) || double.IsNaN(speed)))
             {
                 return null;
             }
-            CrCarInfo info2 = new CrCarInfo();
+            CrCarInfo carInfo = new CrCarInfo();
             // Millisecond time: utc in seconds times 1000 plus the ms field, e.g. utc 1000 and ms
             // 250 give 1000250.
-            long num10 = ByteCodeHelper.d2l((num4 * 1000.0) + num5);
-            info2.setUnixtime(num10);
+            long unixtime = ByteCodeHelper.d2l((utc * 1000.0) + ms);
+            carInfo.setUnixtime(unixtime);
             // Degrees become 1/128 arc-seconds: 35.5 degrees times 3600 times 128 gives 16358400.
             // The cast truncates toward zero.
-            info2.setLatY128(ByteCodeHelper.d2l(num6 * 3600.0 * 128.0));
-            info2.setLonX128(ByteCodeHelper.d2l(num7 * 3600.0 * 128.0));
-            info2.setSpdKmh((float) num8);
-            info2.setHeight((float) num9);
-            return info2;
+            carInfo.setLatY128(ByteCodeHelper.d2l(lat * 3600.0 * 128.0));
+            carInfo.setLonX128(ByteCodeHelper.d2l(lon * 3600.0 * 128.0));
+            carInfo.setSpdKmh((float) speed);
+            carInfo.setHeight((float) height);
+            return carInfo;
         }
 
         [LineNumberTable(new byte[] { 0x9f, 0x9b, 0x88, 0x67, 0x87, 0x6c, 0x6c, 0x6c, 0x6c, 0xec, 0x37 }), MethodImpl(MethodImplOptions.NoInlining)]
@@ -273,104 +273,104 @@ namespace jp.mivalia.dp3x
             ParseInfo info = new ParseInfo(this);
             info.key = "header";
             info.size = 4;
-            long num3 = this.read(this.buf4, this.raf, info);
-            java.lang.System.@out.println(java.lang.String.format("header: 0x%X", new object[] { java.lang.Long.valueOf(num3) }));
+            long mask = this.read(this.buf4, this.raf, info);
+            java.lang.System.@out.println(java.lang.String.format("header: 0x%X", new object[] { java.lang.Long.valueOf(mask) }));
             this.ary = new java.util.ArrayList();
             // Each mask bit, from bit 0 upward, enables one field in this fixed order with its
             // byte width; the list order is the order fields appear in a record, so the bit order
             // here must match the file layout.
-            int num = 1;
-            if ((num3 & ((long) num)) > 0L)
+            int bit = 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "utc", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "valid", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "latitude", 8));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "longitude", 8));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "height", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "speed", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "track", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "dsta", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "dage", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "pdop", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "hdop", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "vdop", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "nsat", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "sid", 4));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "ele", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "azi", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "snr", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "rcr", 2));
             }
-            num = num << 1;
-            if ((num3 & ((long) num)) > 0L)
+            bit = bit << 1;
+            if ((mask & bit) > 0L)
             {
                 this.ary.add(new ParseInfo(this, "ms", 2));
             }
@@ -381,10 +381,10 @@ namespace jp.mivalia.dp3x
             // The marker search restarts from the start of the file; if none is found, the
             // position is left wherever the search stopped.
             this.raf.seek(0L);
-            long num2 = this.seekNodeOrigine();
-            if (num2 != -1L)
+            long origin = this.seekNodeOrigine();
+            if (origin != -1L)
             {
-                this.raf.seek(num2);
+                this.raf.seek(origin);
             }
         }
 

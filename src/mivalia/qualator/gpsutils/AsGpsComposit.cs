@@ -31,24 +31,16 @@ namespace jp.mivalia.qualator.gpsutils {
             this.m_zeroOrgRmcAry = new java.util.ArrayList();
             this.m_rmc_current = null;
             this.m_LoggerMacAddress = "";
-            this.m_LoggerMacAddress = "";
         }
 
         [LineNumberTable(new byte[] { 160, 76, 167, 144, 159, 2, 166 })]
         public virtual void reserveWorkFile(string workFilePath)
         {
-			try
-            {
-				this.m_current_pos = 0;
-				// The handle is static, so reserving a work file in one instance replaces the
-				// handle every other instance writes through.
-				AsGpsComposit.mRAF = new java.io.RandomAccessFile(workFilePath, "rw");
-				this.m_workFileInfo = new java.io.File(workFilePath);
-			}
-			catch (java.io.FileNotFoundException)
-            {
-				throw;
-			}
+			this.m_current_pos = 0;
+			// The handle is static, so reserving a work file in one instance replaces the
+			// handle every other instance writes through.
+			AsGpsComposit.mRAF = new java.io.RandomAccessFile(workFilePath, "rw");
+			this.m_workFileInfo = new java.io.File(workFilePath);
         }
 
         public virtual void setLoggerMacAddress(string mac)
@@ -63,40 +55,40 @@ namespace jp.mivalia.qualator.gpsutils {
             // dropped.
             if (msg.Contains("RMC"))
             {
-				AsGpsRmcLeaf asGpsRmcLeaf = new AsGpsRmcLeaf(msg);
-                this.m_rmc_current = asGpsRmcLeaf;
+				AsGpsRmcLeaf rmc = new AsGpsRmcLeaf(msg);
+                this.m_rmc_current = rmc;
                 // Live mode keeps every fix, with no stop filtering.
                 if (this.mIsLiveMode)
                 {
-					this.RmcArray_add(asGpsRmcLeaf);
+					this.RmcArray_add(rmc);
 				}
                 else
                 {
                     // Speed is in tenths of km/h, so below 20 (2.0 km/h) counts as stopped. Only
                     // the latest stopped fix is kept, as the point where the next run starts.
-                    if (asGpsRmcLeaf.m_SpdKmhx10 < 20)
+                    if (rmc.m_SpdKmhx10 < 20)
                     {
                         this.m_zeroOrgRmcAry.clear();
-                        this.m_zeroOrgRmcAry.add(asGpsRmcLeaf);
+                        this.m_zeroOrgRmcAry.add(rmc);
 					}
                     else
                     {
                         // Above 2.5 km/h the held fixes are written ahead of this one, so a run
                         // starts from its last stop point.
-                        if (asGpsRmcLeaf.m_SpdKmhx10 > 25)
+                        if (rmc.m_SpdKmhx10 > 25)
                         {
-                            this.resetIfStopOver1sec(asGpsRmcLeaf);
+                            this.resetIfStopOver1sec(rmc);
                             for (int i = 0; i < this.m_zeroOrgRmcAry.size(); i++)
                             {
 								this.RmcArray_add((AsGpsRmcLeaf)this.m_zeroOrgRmcAry.get(i));
                             }
                             this.m_zeroOrgRmcAry.clear();
-                            this.RmcArray_add(asGpsRmcLeaf);
+                            this.RmcArray_add(rmc);
 						}
                         else
                         {
-                            this.resetIfStopOver1sec(asGpsRmcLeaf);
-                            this.m_zeroOrgRmcAry.add(asGpsRmcLeaf);
+                            this.resetIfStopOver1sec(rmc);
+                            this.m_zeroOrgRmcAry.add(rmc);
                         }
                     }
                 }
@@ -166,20 +158,20 @@ namespace jp.mivalia.qualator.gpsutils {
         {
 			if (this.m_zeroOrgRmcAry.size() > 0)
             {
-				AsGpsRmcLeaf asGpsRmcLeaf = (AsGpsRmcLeaf)this.m_zeroOrgRmcAry.get(this.m_zeroOrgRmcAry.size() - 1);
+				AsGpsRmcLeaf stop = (AsGpsRmcLeaf)this.m_zeroOrgRmcAry.get(this.m_zeroOrgRmcAry.size() - 1);
                 // Time is hhmmss in tenths of a second, e.g. 1234567 is 12:34:56.7. It becomes
                 // tenths since midnight: 12*36000 + 34*600 + 567 = 452967.
-                int num = asGpsRmcLeaf.m_timex10 / 100000;
-                int num2 = (asGpsRmcLeaf.m_timex10 - num * 100000) / 1000;
-                int num3 = asGpsRmcLeaf.m_timex10 - 1000 * (asGpsRmcLeaf.m_timex10 / 1000);
-                int num4 = num * 36000 + num2 * 600 + num3;
-                int num5 = a.m_timex10 / 100000;
-                int num6 = (a.m_timex10 - num5 * 100000) / 1000;
-                int num7 = a.m_timex10 - 1000 * (a.m_timex10 / 1000);
-                int num8 = num5 * 36000 + num6 * 600 + num7;
+                int stopHour = stop.m_timex10 / 100000;
+                int stopMinute = (stop.m_timex10 - stopHour * 100000) / 1000;
+                int stopSecx10 = stop.m_timex10 - 1000 * (stop.m_timex10 / 1000);
+                int stopTime = stopHour * 36000 + stopMinute * 600 + stopSecx10;
+                int hour = a.m_timex10 / 100000;
+                int minute = (a.m_timex10 - hour * 100000) / 1000;
+                int secx10 = a.m_timex10 - 1000 * (a.m_timex10 / 1000);
+                int time = hour * 36000 + minute * 600 + secx10;
                 // 10 tenths is one second. A fix earlier in the day than the stop comes after
                 // midnight, which also clears the list.
-                if (num8 > num4 + 10 || num8 < num4)
+                if (time > stopTime + 10 || time < stopTime)
                 {
                     this.m_zeroOrgRmcAry.clear();
                 }
@@ -193,45 +185,42 @@ namespace jp.mivalia.qualator.gpsutils {
         [LineNumberTable(new byte[] { 159, 180, 96, 98, 102, 102, 104, 103, 147, 114, 109, 99, 136, 104, 135, 106, 133, 137, 191, 0, 136, 5, 241, 69, 146, 115, 173, 167, 109, 244, 36, 243, 99, 99, 128, 119, 115, 115, 127, 2, 136, 8, 203, 102, 136, 8, 203, 166, 109, 136, 110, 107, 230, 60, 237, 73, 137, 103, 230, 61, 239, 70, 119, 113, 180, 104, 99, 137, 135, 137, 123, 116, 255, 11, 60, 236, 70, 137, 109, 237, 61, 255, 16, 70, 101, 130, 231, 71, 105, 103, 110, 104, 136, 104, 135, 106, 133, 137, 191, 1, 136, 122, 127, 4, 232, 60, 241, 71, 167, 110, 244, 40, 243, 93, 102 })]
         public override void ToDp3Binary(DataOutputStream bw)
         {
-            int num = 0;
-            ArrayList arrayList = new ArrayList();
-            ArrayList arrayList2 = new ArrayList();
-            AsGpsRmcLeaf asGpsRmcLeaf = this.RmcArray_get(0);
-            ArrayList arrayList3 = new ArrayList();
-            arrayList3.add(Integer.valueOf(asGpsRmcLeaf.getIndex()));
-            arrayList.add(Long.valueOf(asGpsRmcLeaf.m_date));
-            arrayList2.add(Integer.valueOf(num));
-            AsGpsRmcLeaf asGpsRmcLeaf2 = null;
+            int offset = 0;
+            ArrayList dates = new ArrayList();
+            ArrayList dateOffsets = new ArrayList();
+            AsGpsRmcLeaf prev = this.RmcArray_get(0);
+            ArrayList group = new ArrayList();
+            group.add(Integer.valueOf(prev.getIndex()));
+            dates.add(Long.valueOf(prev.m_date));
+            dateOffsets.add(Integer.valueOf(offset));
+            AsGpsRmcLeaf cur = null;
             for (int i = 1; i < this.m_current_pos; i++)
             {
                 this.m_mivalia_current_pos = i;
-                if (asGpsRmcLeaf2 == null)
+                if (cur == null)
                 {
-                    asGpsRmcLeaf2 = this.RmcArray_get(i);
+                    cur = this.RmcArray_get(i);
                 }
                 else
                 {
-                    asGpsRmcLeaf2.loadFromStaticBytes(i);
+                    cur.loadFromStaticBytes(i);
                 }
                 // A record's offset advances only when the time changes, so fixes that share a
                 // time stay together in one group.
-                if (arrayList3.size() > 0 && asGpsRmcLeaf.m_timex10 != asGpsRmcLeaf2.m_timex10)
+                if (group.size() > 0 && prev.m_timex10 != cur.m_timex10)
                 {
-                    for (int j = 0; j < arrayList3.size(); j++)
-                    {
-                        num += 16;
-                    }
+                    offset += 16 * group.size();
                     // A new date starts a header entry at the byte offset of its first record;
                     // each record is 16 bytes.
-                    if (asGpsRmcLeaf2.m_date != asGpsRmcLeaf.m_date)
+                    if (cur.m_date != prev.m_date)
                     {
-                        arrayList.add(Long.valueOf(asGpsRmcLeaf2.m_date));
-                        arrayList2.add(Integer.valueOf(num));
+                        dates.add(Long.valueOf(cur.m_date));
+                        dateOffsets.add(Integer.valueOf(offset));
                     }
-                    arrayList3.clear();
+                    group.clear();
                 }
-                asGpsRmcLeaf.loadFromRandomAccessFile(asGpsRmcLeaf2.getIndex());
-                arrayList3.add(Integer.valueOf(asGpsRmcLeaf2.getIndex()));
+                prev.loadFromRandomAccessFile(cur.getIndex());
+                group.add(Integer.valueOf(cur.getIndex()));
             }
             try
             {
@@ -276,28 +265,28 @@ namespace jp.mivalia.qualator.gpsutils {
                 }
                 bw.write(this.flip4(256));
                 i += 4;
-                int num2 = 256 + 16 * this.m_current_pos;
-                bw.write(this.flip4(num2));
+                int eofAddress = 256 + 16 * this.m_current_pos;
+                bw.write(this.flip4(eofAddress));
                 i += 4;
-                int num3 = arrayList.size();
-                int num4 = 0;
+                int dateCount = dates.size();
+                int firstDate = 0;
                 // The header holds up to 15 dates; when there are more, only the last 15 are kept.
-                if (num3 > 15)
+                if (dateCount > 15)
                 {
-                    num4 = num3 - 15;
+                    firstDate = dateCount - 15;
                 }
-                for (int m = num4; m < num3; m++)
+                for (int m = firstDate; m < dateCount; m++)
                 {
                     // The stored date gets 20000000 added, e.g. 240315 becomes 20240315.
-                    int num5 = 20000000 + (int)((Long)arrayList.get(m)).longValue();
-                    bw.write(this.flip4(num5));
+                    int yyyymmdd = 20000000 + (int)((Long)dates.get(m)).longValue();
+                    bw.write(this.flip4(yyyymmdd));
                     i += 4;
-                    bw.write(this.flip4(256 + ((Integer)arrayList2.get(m)).intValue()));
+                    bw.write(this.flip4(256 + ((Integer)dateOffsets.get(m)).intValue()));
                     i += 4;
                 }
                 // Pads unused date slots to 15. The loop starts at the full date count, so no
                 // padding is written when there are more than 15 dates.
-                for (int m = num3; m < 15; m++)
+                for (int m = dateCount; m < 15; m++)
                 {
                     bw.writeInt(0);
                     i += 4;
@@ -314,45 +303,45 @@ namespace jp.mivalia.qualator.gpsutils {
                 }
                 e.printStackTrace();
             }
-            AsGpsRmcLeaf asGpsRmcLeaf3 = this.RmcArray_get(0);
-            ArrayList arrayList4 = new ArrayList();
-            arrayList4.add(Integer.valueOf(0));
-            AsGpsRmcLeaf asGpsRmcLeaf4 = new AsGpsRmcLeaf(0);
+            prev = this.RmcArray_get(0);
+            group = new ArrayList();
+            group.add(Integer.valueOf(0));
+            AsGpsRmcLeaf record = new AsGpsRmcLeaf(0);
             for (int i = 1; i < this.m_current_pos; i++)
             {
                 this.m_mivalia_current_pos = i;
-                if (asGpsRmcLeaf2 == null)
+                if (cur == null)
                 {
-                    asGpsRmcLeaf2 = this.RmcArray_get(i);
+                    cur = this.RmcArray_get(i);
                 }
                 else
                 {
-                    asGpsRmcLeaf2.loadFromStaticBytes(i);
+                    cur.loadFromStaticBytes(i);
                 }
-                if (arrayList4.size() > 0 && asGpsRmcLeaf3.m_timex10 != asGpsRmcLeaf2.m_timex10)
+                if (group.size() > 0 && prev.m_timex10 != cur.m_timex10)
                 {
-                    this.writeTimeGroup(bw, asGpsRmcLeaf4, arrayList4);
-                    arrayList4.clear();
+                    this.writeTimeGroup(bw, record, group);
+                    group.clear();
                 }
-                asGpsRmcLeaf3.loadFromRandomAccessFile(asGpsRmcLeaf2.getIndex());
-                arrayList4.add(Integer.valueOf(asGpsRmcLeaf2.getIndex()));
+                prev.loadFromRandomAccessFile(cur.getIndex());
+                group.add(Integer.valueOf(cur.getIndex()));
             }
             // The group still open when the loop ends is the last time group.
-            this.writeTimeGroup(bw, asGpsRmcLeaf4, arrayList4);
+            this.writeTimeGroup(bw, record, group);
             // Closes the shared handle and deletes the work file, so this can be called only once
             // per work file.
             this.dispose();
         }
 
-        private void writeTimeGroup(DataOutputStream bw, AsGpsRmcLeaf asGpsRmcLeaf4, ArrayList arrayList4)
+        private void writeTimeGroup(DataOutputStream bw, AsGpsRmcLeaf record, ArrayList group)
         {
-            for (int j = 0; j < arrayList4.size(); j++)
+            for (int j = 0; j < group.size(); j++)
             {
-                asGpsRmcLeaf4.loadFromRandomAccessFile(((Integer)arrayList4.get(j)).intValue());
+                record.loadFromRandomAccessFile(((Integer)group.get(j)).intValue());
                 // Fixes that share a time are spread across the second, e.g. 3 fixes get
                 // +0, +3 and +6 tenths.
-                asGpsRmcLeaf4.m_timex10 = asGpsRmcLeaf4.m_timex10 + j * (10 / arrayList4.size());
-                asGpsRmcLeaf4.ToDp3BinaryByMemberVals(bw);
+                record.m_timex10 = record.m_timex10 + j * (10 / group.size());
+                record.ToDp3BinaryByMemberVals(bw);
             }
         }
 
@@ -384,9 +373,7 @@ namespace jp.mivalia.qualator.gpsutils {
 
         public virtual void setIsLiveMode(bool isLive)
         {
-            // Converts through an int; the result is just the argument.
-            int num = isLive ? 1 : 0;
-            this.mIsLiveMode = (num != 0);
+            this.mIsLiveMode = isLive;
         }
 
         public override string ToString()

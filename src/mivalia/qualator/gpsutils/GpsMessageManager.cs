@@ -28,18 +28,16 @@ namespace jp.mivalia.qualator.gpsutils {
                     98})]
         public static string GetCheckSum(string msg) {
             int n = 0;
-            int i = 0;
-            for (; i < java.lang.String.instancehelper_length(msg); i++) {
+            for (int i = 0; i < java.lang.String.instancehelper_length(msg); i++) {
                 int ii = java.lang.String.instancehelper_charAt(msg, i);
                 // XOR of every character, truncated to 16 bits on each step, so the result stays
                 // in 0..65535.
                 n = unchecked(((int)(((ushort)((n ^ ii))))));
             }
-            i = n;
             // Formats as uppercase hex with at least two digits; a plain ASCII input keeps the XOR
             // below 256, giving exactly two digits, e.g. "A" (0x41) gives "41".
             return java.lang.String.format("%02X", new object[] {
-                        java.lang.Integer.valueOf(i)});
+                        java.lang.Integer.valueOf(n)});
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -212,13 +210,11 @@ namespace jp.mivalia.qualator.gpsutils {
                     236, 
                     113})]
         public virtual void appendGpsRawMessage(string msg) {
-            int i = 0;
             string line;
             // A leftover fragment from the previous call is joined to the new data so a sentence
             // split across reads is reassembled before splitting.
             if ((java.lang.String.instancehelper_length(m_restmsg) > 0)) {
                 line = new java.lang.StringBuilder(m_restmsg).append(msg).toString();
-                i = 1;
             }
             else {
                 line = msg;
@@ -227,38 +223,35 @@ namespace jp.mivalia.qualator.gpsutils {
             // next one.
             m_restmsg = "";
             string[] lines = java.lang.String.instancehelper_split(line, "\r\n");
-            if ((i == 1)) {
-                lines[0] = new java.lang.StringBuilder(lines[0]).toString();
-            }
             for (int j = 0; (j < lines.Length); j = (j + 1)) {
                 java.util.regex.Matcher mt = pattern.matcher(java.lang.CharSequence.Cast(lines[j]));
                 // Lines without a "*XX" checksum are treated as incomplete; if several occur, only
                 // the last one is kept.
                 if (mt.find()) {
-                    int y = 0;
+                    int sum = 0;
                     for (int k = 0; (k < java.lang.String.instancehelper_length(lines[j])); k = (k + 1)) {
                         int ch = java.lang.String.instancehelper_charAt(lines[j], k);
                         // The '$' start marker is skipped and the sum stops at '*', matching the
                         // part GetCheckSum covers when building messages.
-                        if ((ch == 36)) {
+                        if ((ch == '$')) {
                             continue;
                         }
-                        if ((ch == 42)) {
+                        if ((ch == '*')) {
                             break;
                         }
-                        y = unchecked(((int)(((ushort)((y ^ ch))))));
+                        sum = unchecked(((int)(((ushort)((sum ^ ch))))));
                     }
                     // Takes the last two characters as the received checksum, which assumes
                     // nothing trails the hex digits on the line.
                     int length = java.lang.String.instancehelper_length(lines[j]);
-                    string cs2 = java.lang.String.instancehelper_replaceAll(new java.lang.StringBuilder().append(java.lang.String.instancehelper_charAt(lines[j], (length - 2))).append(java.lang.String.instancehelper_charAt(lines[j], (length - 1))).toString(), "^0", "");
+                    string received = java.lang.String.instancehelper_replaceAll(new java.lang.StringBuilder().append(java.lang.String.instancehelper_charAt(lines[j], (length - 2))).append(java.lang.String.instancehelper_charAt(lines[j], (length - 1))).toString(), "^0", "");
                     try {
                         // The leading zero is stripped before parsing; the parsed value equals the
                         // two-digit form, e.g. "0A" becomes "A", which is 10.
-                        int cs = unchecked(((int)(((ushort)(java.lang.Integer.parseInt(cs2, 16))))));
+                        int receivedSum = unchecked(((int)(((ushort)(java.lang.Integer.parseInt(received, 16))))));
                         // A mismatch notifies every command and drops this line; later lines in
                         // the same call are still read.
-                        if ((y != cs)) {
+                        if ((sum != receivedSum)) {
                             for (int ii = 0; (ii < m_GpsCommandArray.size()); ii = (ii + 1)) {
                                 ((GpsCommand)(m_GpsCommandArray.get(ii))).palityErrorOccored();
                             }
