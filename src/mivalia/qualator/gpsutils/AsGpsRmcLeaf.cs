@@ -101,7 +101,7 @@ namespace jp.mivalia.qualator.gpsutils
 
 		public virtual float getSpdKmh()
 		{
-			return (float)(getSpdKmhX10() / 10f);
+			return getSpdKmhX10() / 10f;
 		}
 
 		public virtual long getGpsMillis()

@@ -42,7 +42,7 @@ namespace jp.mivalia.qualator.gpsutils
 		{
 			m_ary = ary;
 			updateGX();
-			updaetGY();
+			updateGY();
 		}
 
 		protected internal virtual void updateGX()
@@ -55,7 +55,7 @@ namespace jp.mivalia.qualator.gpsutils
 				AsGpsRmcLeaf tmp = (AsGpsRmcLeaf)m_ary.get(i);
 
 				double sp = (tmp.getSpdKmh());
-				double sec = (tmp.getGpsMillis() / (double)1000);
+				double sec = tmp.getGpsMillis() / 1000.0;
 				// Only the first fix ever seen by this instance gets 0 here. On later calls the
 				// previous list's last fix is used as its predecessor.
 				if (m_preSpd == -1)
@@ -90,7 +90,7 @@ namespace jp.mivalia.qualator.gpsutils
 			}
 		}
 
-		protected internal virtual void updaetGY()
+		protected internal virtual void updateGY()
 		{
 			int size = m_ary.size();
 
@@ -155,7 +155,7 @@ namespace jp.mivalia.qualator.gpsutils
 
 		protected internal virtual double getYG(double preSpd, double preRR, int i, AsGpsRmcLeaf rmc, GxyOutParam @out)
 		{
-			@out.spd = (double)(rmc.getSpdKmh() * 0.2777777777777778);
+			@out.spd = rmc.getSpdKmh() * 0.2777777777777778;
 			@out.gy = 0;
 
 			AsGpsRmcLeaf L0 = (AsGpsRmcLeaf)m_ary.get(i - m_ofs);
@@ -174,7 +174,7 @@ namespace jp.mivalia.qualator.gpsutils
 
 			double tiz = 0.2;
 			double v0 = dst / tiz;
-			@out.spd = (double)v0;
+			@out.spd = v0;
 			// 補正する
 
 			// R = ∠a/2π r=l2*l1*l0/ru
@@ -269,7 +269,7 @@ namespace jp.mivalia.qualator.gpsutils
 
 		protected internal virtual double getYG_check(double preSpd, double preRR, int i, AsGpsRmcLeaf rmc, GxyOutParam @out)
 		{
-			@out.spd = (double)(rmc.getSpdKmh() * 0.2777777777777778);
+			@out.spd = rmc.getSpdKmh() * 0.2777777777777778;
 			@out.gy = 0;
 
 			AsGpsRmcLeaf L0 = (AsGpsRmcLeaf)m_ary.get(i - m_ofs);
@@ -293,7 +293,7 @@ namespace jp.mivalia.qualator.gpsutils
 			// It replaces the speed set from getSpdKmh.
 			double v0 = dst / tiz;
 
-			@out.spd = (double)v0;
+			@out.spd = v0;
 			// 補正する
 
 			if (rum == 0)
@@ -389,7 +389,7 @@ namespace jp.mivalia.qualator.gpsutils
 
 		// オリジナル
 		// 進行方向を曲がっているときのみ見る仕様
-		protected internal virtual void updaetGY_org()
+		protected internal virtual void updateGY_org()
 		{
 			int size = m_ary.size();
 			AsGpsRmcLeaf jj = (AsGpsRmcLeaf)m_ary.get(0);

@@ -77,7 +77,7 @@ namespace jp.mivalia.qualator.gpsutils
             {
                 // Values below 16 give one hex digit, so they are padded; 10 becomes "0a", keeping
                 // two characters per byte.
-                string s = java.lang.Integer.toHexString((int)b[i]);
+                string s = java.lang.Integer.toHexString(b[i]);
                 if (String.instancehelper_length(s) == 1)
                 {
                     stringBuffer.append("0");
