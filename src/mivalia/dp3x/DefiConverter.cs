@@ -15,23 +15,23 @@ namespace jp.mivalia.dp3x
 		public static readonly java.nio.ByteOrder ENDIAN = java.nio.ByteOrder.LITTLE_ENDIAN;
 		
 		[Signature("Ljava/util/ArrayList<Ljp/mivalia/dp3x/DbnConverter$ParseInfo;>;")]
-		internal new global::java.util.ArrayList ary = null;
+		internal global::java.util.ArrayList ary = null;
 		
-		internal new int recsize = 0;
+		internal int recsize = 0;
 		
-		private int status_code = 0;
+		private int status_code = CODE_NOOP;
 		
-		internal new global::java.nio.ByteBuffer buf1 = global::java.nio.ByteBuffer.allocate(1);
+		internal global::java.nio.ByteBuffer buf1 = global::java.nio.ByteBuffer.allocate(1);
 		
-		internal new global::java.nio.ByteBuffer buf2 = global::java.nio.ByteBuffer.allocate(2);
+		internal global::java.nio.ByteBuffer buf2 = global::java.nio.ByteBuffer.allocate(2);
 		
-		internal new global::java.nio.ByteBuffer buf3 = global::java.nio.ByteBuffer.allocate(3);
+		internal global::java.nio.ByteBuffer buf3 = global::java.nio.ByteBuffer.allocate(3);
 		
-		internal new global::java.nio.ByteBuffer buf4 = global::java.nio.ByteBuffer.allocate(4);
+		internal global::java.nio.ByteBuffer buf4 = global::java.nio.ByteBuffer.allocate(4);
 		
-		internal new global::java.nio.ByteBuffer buf6 = global::java.nio.ByteBuffer.allocate(6);
+		internal global::java.nio.ByteBuffer buf6 = global::java.nio.ByteBuffer.allocate(6);
 		
-		private new global::java.util.Calendar cal = global::java.util.Calendar.getInstance();
+		private global::java.util.Calendar cal = global::java.util.Calendar.getInstance();
 		
 		public const int CNV_OK = 0;
 		
@@ -78,7 +78,7 @@ namespace jp.mivalia.dp3x
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public new virtual void  d(System.String msg)
+		public virtual void  d(System.String msg)
 		{
 			if (D)
 			{
@@ -135,22 +135,9 @@ namespace jp.mivalia.dp3x
 				return ;
 			}
 
-			try
+			if (!Header.Contains("SmartAdapter"))
 			{
-				if (!Header.Contains("SmartAdapter"))
-				{
-					status_code = CODE_ERR_FORMAT_MISSMATCH;
-					return ;
-				}
-			}
-			catch (global::java.io.FileNotFoundException e)
-			{
-				e.printStackTrace();
-				return ;
-			}
-			catch (global::java.io.IOException e)
-			{
-				e.printStackTrace();
+				status_code = CODE_ERR_FORMAT_MISSMATCH;
 				return ;
 			}
 			
@@ -199,7 +186,7 @@ namespace jp.mivalia.dp3x
 				ary.add(new DbnConverter.ParseInfo(this, "Padding3", 4));
 				
 				// Records start after the first 64 bytes, which hold the text header line.
-				raf.seek(64L);
+				raf.seek(DATA_BODY_ORG);
 				
 				// CODE_OK is set only after the table is built and the seek succeeds.
 				status_code = CODE_OK;
@@ -281,7 +268,7 @@ namespace jp.mivalia.dp3x
 					d("------------------------");
 				}
 				
-				d(new System.Text.StringBuilder().Append((System.String) ((DbnConverter.ParseInfo) ary.get(i)).key).Append(":").Append((long) ((DbnConverter.ParseInfo) ary.get(i)).val).ToString());
+				d(new System.Text.StringBuilder().Append(((DbnConverter.ParseInfo) ary.get(i)).key).Append(":").Append((long) ((DbnConverter.ParseInfo) ary.get(i)).val).ToString());
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "UtcTimeMs") == 0)
 				{
@@ -300,18 +287,18 @@ namespace jp.mivalia.dp3x
 				{
 					// Coordinates are in millionths of a degree. A raw 35123456 gives 35.123456.
 					// The read is unsigned, so this value is never negative.
-					lon = (double) (val / 1e+006);
+					lon = val / 1e+006;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Latitude") == 0)
 				{
-					lat = (double) (val / 1e+006);
+					lat = val / 1e+006;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Speed") == 0)
 				{
 					// Speed is in tenths, so a raw 1234 gives 123.4.
-					speed = (double) (val / 10d);
+					speed = val / 10d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Rpm") == 0)
@@ -323,68 +310,68 @@ namespace jp.mivalia.dp3x
 				{
 					// Turbo is stored with an offset of 1000 and scaled by 1000. A raw 1500 gives
 					// 0.5, and a raw 800 gives -0.2.
-					turbo = ((double) (val - 1000d)) / 1000d;
+					turbo = (val - 1000d) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "OilPress") == 0)
 				{
 					// Pressures are in thousandths, so a raw 350 gives 0.35.
-					oilpress = ((double) (val - 0f)) / 1000d;
+					oilpress = (val - 0f) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "FuelPress") == 0)
 				{
-					fuelpress = ((double) (val - 0f)) / 1000d;
+					fuelpress = (val - 0f) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "OilTemp") == 0)
 				{
 					// Temperatures are in twentieths, so a raw 1800 gives 90.0.
-					oiltemp = ((double) (val - 0f)) / 20d;
+					oiltemp = (val - 0f) / 20d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "WaterTemp") == 0)
 				{
-					watertemp = ((double) (val - 0f)) / 20d;
+					watertemp = (val - 0f) / 20d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "ExTemp") == 0)
 				{
 					// Exhaust temperature is in fifths, so a raw 4000 gives 800.0.
-					extemp = ((double) (val - 0f)) / 5d;
+					extemp = (val - 0f) / 5d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Voltage") == 0)
 				{
 					// Voltage is in tenths, so a raw 138 gives 13.8.
-					voltage = ((double) (val - 0f)) / 10d;
+					voltage = (val - 0f) / 10d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Throttle") == 0)
 				{
-					throttle = (double) (val - 0f);
+					throttle = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "In-AirTemp") == 0)
 				{
-					intaketemp = (double) (val - 0f);
+					intaketemp = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Gear") == 0)
 				{
-					gear = (double) (val - 0f);
+					gear = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "GX") == 0)
 				{
 					// G values are centred on 2000 and scaled by 1000. A raw 2300 gives 0.3.
-					gx = ((double) (val - 2000d)) / 1000d;
+					gx = (val - 2000d) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "GY") == 0)
 				{
 					// The sign of GY is flipped, so a raw 2300 gives -0.3.
-					gy = (((double) (- 1d * (val - 2000d))) / 1000d);
+					gy = (- 1d * (val - 2000d)) / 1000d;
 				}
 			}
 			
@@ -532,7 +519,7 @@ namespace jp.mivalia.dp3x
 					d("------------------------");
 				}
 				
-				d(new System.Text.StringBuilder().Append((System.String) ((DbnConverter.ParseInfo) ary.get(i)).key).Append(":").Append((long) ((DbnConverter.ParseInfo) ary.get(i)).val).ToString());
+				d(new System.Text.StringBuilder().Append(((DbnConverter.ParseInfo) ary.get(i)).key).Append(":").Append((long) ((DbnConverter.ParseInfo) ary.get(i)).val).ToString());
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "UtcTimeMs") == 0)
 				{
@@ -547,17 +534,17 @@ namespace jp.mivalia.dp3x
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Longtitude") == 0)
 				{
-					lon = (double) (val / 1e+006);
+					lon = val / 1e+006;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Latitude") == 0)
 				{
-					lat = (double) (val / 1e+006);
+					lat = val / 1e+006;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Speed") == 0)
 				{
-					speed = (double) (val / 10d);
+					speed = val / 10d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Rpm") == 0)
@@ -567,62 +554,62 @@ namespace jp.mivalia.dp3x
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Turbo") == 0)
 				{
-					turbo = ((double) (val - 1000d)) / 1000d;
+					turbo = (val - 1000d) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "OilPress") == 0)
 				{
-					oilpress = ((double) (val - 0f)) / 1000d;
+					oilpress = (val - 0f) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "FuelPress") == 0)
 				{
-					fuelpress = ((double) (val - 0f)) / 1000d;
+					fuelpress = (val - 0f) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "OilTemp") == 0)
 				{
-					oiltemp = ((double) (val - 0f)) / 20d;
+					oiltemp = (val - 0f) / 20d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "WaterTemp") == 0)
 				{
-					watertemp = ((double) (val - 0f)) / 20d;
+					watertemp = (val - 0f) / 20d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "ExTemp") == 0)
 				{
-					extemp = ((double) (val - 0f)) / 5d;
+					extemp = (val - 0f) / 5d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Voltage") == 0)
 				{
-					voltage = ((double) (val - 0f)) / 10d;
+					voltage = (val - 0f) / 10d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Throttle") == 0)
 				{
-					throttle = (double) (val - 0f);
+					throttle = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "In-AirTemp") == 0)
 				{
-					intaketemp = (double) (val - 0f);
+					intaketemp = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "Gear") == 0)
 				{
-					gear = (double) (val - 0f);
+					gear = val - 0f;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "GX") == 0)
 				{
-					gx = ((double) (val - 2000d)) / 1000d;
+					gx = (val - 2000d) / 1000d;
 				}
 				
 				if (global::System.String.CompareOrdinal(((DbnConverter.ParseInfo) ary.get(i)).key, "GY") == 0)
 				{
-					gy = (((double) (- 1d * (val - 2000d))) / 1000d);
+					gy = (- 1d * (val - 2000d)) / 1000d;
 				}
 			}
 			
@@ -696,7 +683,7 @@ namespace jp.mivalia.dp3x
 					}
 					System.String[] defias = defistr.Split(',');
 					
-					long curtime = (long) global::java.lang.Long.parseLong(defias[0]);
+					long curtime = global::java.lang.Long.parseLong(defias[0]);
 					// Records that share a timestamp are spread 100 ms apart so that each one gets
 					// its own map key. Three records at t map to t, t+100 and t+200. lastUtc keeps
 					// the original t.
@@ -718,7 +705,7 @@ namespace jp.mivalia.dp3x
 						defiBody = defiBody + defias[j] + ",";
 					}
 					// A later record with the same key replaces the earlier one.
-					defiMap.put((object) global::java.lang.Long.valueOf(curtime), (object) defiBody);
+					defiMap.put(global::java.lang.Long.valueOf(curtime), defiBody);
 				}
 			}
 			catch (global::java.io.IOException e)
@@ -788,8 +775,8 @@ namespace jp.mivalia.dp3x
 					System.String defiBuf;
 					// A GPS point with no record at exactly the same millisecond reuses the last
 					// matched record.
-					if(defiMap.containsKey((object) global::java.lang.Long.valueOf(item.mMillis))){
-						defiBuf = ((System.String) defiMap.get((object) global::java.lang.Long.valueOf(item.mMillis)));
+					if(defiMap.containsKey(global::java.lang.Long.valueOf(item.mMillis))){
+						defiBuf = (System.String) defiMap.get(global::java.lang.Long.valueOf(item.mMillis));
 						nullBuf = defiBuf;
 					}else{
 						defiBuf = nullBuf;
@@ -810,22 +797,22 @@ namespace jp.mivalia.dp3x
 					System.String[] wItems =defiBuf.Split(','); 
 					// These indexes follow the body layout described above, where 9 is throttle,
 					// 11 is gear and 12 and 13 are the G values.
-					wInfo.setHv_accp((float) global::java.lang.Float.parseFloat(wItems[9]));
-					wInfo.setShift_pos((System.String) ((System.String) wItems[11]).Clone());
+					wInfo.setHv_accp(global::java.lang.Float.parseFloat(wItems[9]));
+					wInfo.setShift_pos(wItems[11]);
 
-					wInfo.setGx((float) global::java.lang.Float.parseFloat(wItems[12]));
-					wInfo.setGy((float) global::java.lang.Float.parseFloat(wItems[13]));
+					wInfo.setGx(global::java.lang.Float.parseFloat(wItems[12]));
+					wInfo.setGy(global::java.lang.Float.parseFloat(wItems[13]));
 
-					wInfo.setCtrl_sp((float) global::java.lang.Float.parseFloat(wItems[0]));
-					wInfo.setDf_intaledeg((float) global::java.lang.Float.parseFloat(wItems[10]));
-					wInfo.setDf_waterdeg((float) global::java.lang.Float.parseFloat(wItems[6]));
-					wInfo.setDf_oildeg((float) global::java.lang.Float.parseFloat(wItems[5]));
-					wInfo.setDf_extemp((float) global::java.lang.Float.parseFloat(wItems[7]));
-					wInfo.setDf_fuelpres((float) global::java.lang.Float.parseFloat(wItems[4]));
-					wInfo.setDf_oilpres((float) global::java.lang.Float.parseFloat(wItems[3]));
-					wInfo.setDf_turbo((float) global::java.lang.Float.parseFloat(wItems[2]));
-					wInfo.setDf_voltage((float) global::java.lang.Float.parseFloat(wItems[8]));
-					wInfo.setDf_rpm((float) global::java.lang.Float.parseFloat(wItems[1]));
+					wInfo.setCtrl_sp(global::java.lang.Float.parseFloat(wItems[0]));
+					wInfo.setDf_intaledeg(global::java.lang.Float.parseFloat(wItems[10]));
+					wInfo.setDf_waterdeg(global::java.lang.Float.parseFloat(wItems[6]));
+					wInfo.setDf_oildeg(global::java.lang.Float.parseFloat(wItems[5]));
+					wInfo.setDf_extemp(global::java.lang.Float.parseFloat(wItems[7]));
+					wInfo.setDf_fuelpres(global::java.lang.Float.parseFloat(wItems[4]));
+					wInfo.setDf_oilpres(global::java.lang.Float.parseFloat(wItems[3]));
+					wInfo.setDf_turbo(global::java.lang.Float.parseFloat(wItems[2]));
+					wInfo.setDf_voltage(global::java.lang.Float.parseFloat(wItems[8]));
+					wInfo.setDf_rpm(global::java.lang.Float.parseFloat(wItems[1]));
 					
 					// The first record is written with createNewField and every later record with
 					// append.
