@@ -86,64 +86,64 @@ namespace jp.mivalia.cr.model
 		private const long UNDEF = -1L;
 
 		/// <summary>
-		/// Reads columns in a fixed order. num is the next column to read, and the three blocks
+		/// Reads columns in a fixed order. column is the next one to read, and the three blocks
 		/// share it. The first 15 columns are required; shorter lines, or a null line, leave the
 		/// object unchanged.
 		/// </summary>
 		public virtual void overwrite(string line)
 		{
-			string[] array;
-			int num;
+			string[] columns;
+			int column;
 			if (line != null)
 			{
-				array = String.instancehelper_split(line, ",");
-				if (array.Length >= 15)
+				columns = String.instancehelper_split(line, ",");
+				if (columns.Length >= 15)
 				{
-					num = 0;
+					column = 0;
 					// A parse error here is swallowed. Fields read before the bad column keep
 					// their new values, and later ones keep whatever they held before.
 					try
 					{
-						unixtime = Long.parseLong(array[num]);
-						num++;
-						lonX128 = Long.parseLong(array[num]);
-						num++;
-						latY128 = Long.parseLong(array[num]);
-						num++;
-						spdKmh = (float)Double.parseDouble(array[num]);
-						num++;
-						gx = (float)Double.parseDouble(array[num]);
-						num++;
-						gy = (float)Double.parseDouble(array[num]);
-						num++;
+						unixtime = Long.parseLong(columns[column]);
+						column++;
+						lonX128 = Long.parseLong(columns[column]);
+						column++;
+						latY128 = Long.parseLong(columns[column]);
+						column++;
+						spdKmh = (float)Double.parseDouble(columns[column]);
+						column++;
+						gx = (float)Double.parseDouble(columns[column]);
+						column++;
+						gy = (float)Double.parseDouble(columns[column]);
+						column++;
 						// The value passes through float before it is stored in the double field,
 						// so it keeps only float precision.
-						spodo = (float)Double.parseDouble(array[num]);
-						num++;
-						fuel = (float)Double.parseDouble(array[num]);
-						num++;
-						hv_accp = (float)Double.parseDouble(array[num]);
-						num++;
+						spodo = (float)Double.parseDouble(columns[column]);
+						column++;
+						fuel = (float)Double.parseDouble(columns[column]);
+						column++;
+						hv_accp = (float)Double.parseDouble(columns[column]);
+						column++;
 						// Only the low 8 bits are kept, as a signed value. For example, 255
 						// becomes -1 and 128 becomes -128. sd_sw below is handled the same way.
-						brake_flag = (sbyte)Long.parseLong(array[num]);
-						num++;
-						shift_pos = array[num];
-						num++;
-						sd_sw = (sbyte)Long.parseLong(array[num]);
-						num++;
-						st_angle = (float)Double.parseDouble(array[num]);
-						num++;
-						ctrl_sp = (float)Double.parseDouble(array[num]);
-						num++;
-						yrs = (float)Double.parseDouble(array[num]);
-						num++;
+						brake_flag = (sbyte)Long.parseLong(columns[column]);
+						column++;
+						shift_pos = columns[column];
+						column++;
+						sd_sw = (sbyte)Long.parseLong(columns[column]);
+						column++;
+						st_angle = (float)Double.parseDouble(columns[column]);
+						column++;
+						ctrl_sp = (float)Double.parseDouble(columns[column]);
+						column++;
+						yrs = (float)Double.parseDouble(columns[column]);
+						column++;
 						// Column 16 is tm, present only when the line has more than the 15
 						// required columns.
-						if (array.Length > 15)
+						if (columns.Length > 15)
 						{
-							tm = array[num];
-							num++;
+							tm = columns[column];
+							column++;
 						}
 					}
 					catch (Exception)
@@ -151,51 +151,51 @@ namespace jp.mivalia.cr.model
 					}
 					// More than 24 columns means 15 base, tm and 9 phone sensor values. Unlike the
 					// block above, a parse error here is not caught and reaches the caller.
-					if (array.Length > 24)
+					if (columns.Length > 24)
 					{
 						// The phone block starts at column 16 even when the block above stopped early.
-						num = 16;
-						p_gx = (float)Double.parseDouble(array[num]);
-						num++;
-						p_gy = (float)Double.parseDouble(array[num]);
-						num++;
-						p_gz = (float)Double.parseDouble(array[num]);
-						num++;
-						p_ori_azi = (float)Double.parseDouble(array[num]);
-						num++;
-						p_ori_pitch = (float)Double.parseDouble(array[num]);
-						num++;
-						p_ori_roll = (float)Double.parseDouble(array[num]);
-						num++;
-						p_gyro_x = (float)Double.parseDouble(array[num]);
-						num++;
-						p_gyro_y = (float)Double.parseDouble(array[num]);
-						num++;
-						p_gyro_z = (float)Double.parseDouble(array[num]);
-						num++;
+						column = 16;
+						p_gx = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_gy = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_gz = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_ori_azi = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_ori_pitch = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_ori_roll = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_gyro_x = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_gyro_y = (float)Double.parseDouble(columns[column]);
+						column++;
+						p_gyro_z = (float)Double.parseDouble(columns[column]);
+						column++;
 					}
 					// More than 33 columns adds the 9 gauge readings after the phone block, 34
 					// columns in all.
-					if (array.Length > 33)
+					if (columns.Length > 33)
 					{
-						df_turbo = (float)Double.parseDouble(array[num]);
-						num++;
-						df_oilpres = (float)Double.parseDouble(array[num]);
-						num++;
-						df_fuelpres = (float)Double.parseDouble(array[num]);
-						num++;
-						df_extemp = (float)Double.parseDouble(array[num]);
-						num++;
-						df_voltage = (float)Double.parseDouble(array[num]);
-						num++;
-						df_intaledeg = (float)Double.parseDouble(array[num]);
-						num++;
-						df_waterdeg = (float)Double.parseDouble(array[num]);
-						num++;
-						df_oildeg = (float)Double.parseDouble(array[num]);
-						num++;
-						df_rpm = (float)Double.parseDouble(array[num]);
-						num++;
+						df_turbo = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_oilpres = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_fuelpres = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_extemp = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_voltage = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_intaledeg = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_waterdeg = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_oildeg = (float)Double.parseDouble(columns[column]);
+						column++;
+						df_rpm = (float)Double.parseDouble(columns[column]);
+						column++;
 					}
 				}
 			}
@@ -295,14 +295,14 @@ namespace jp.mivalia.cr.model
 		public override string toString()
 		{
 			string text = "";
-			text = String.valueOf(text) + String.format("%d,%d,%d,%.1f", new object[]
+			text = text + String.format("%d,%d,%d,%.1f", new object[]
 			{
 				Long.valueOf(unixtime),
 				Long.valueOf(lonX128),
 				Long.valueOf(latY128),
 				Float.valueOf(spdKmh)
 			});
-			text = String.valueOf(text) + String.format(",%.2f,%.2f,%.1f,%.1f,%.1f,%d,", new object[]
+			text = text + String.format(",%.2f,%.2f,%.1f,%.1f,%.1f,%d,", new object[]
 			{
 				Float.valueOf(gx),
 				Float.valueOf(gy),
@@ -313,34 +313,34 @@ namespace jp.mivalia.cr.model
 			});
 			// shift_pos and tm are written as is. A comma inside either would shift every later
 			// column when the line is read back.
-			text = String.valueOf(text) + shift_pos;
-			text = String.valueOf(text) + String.format(",%d,%.1f,%.1f,%.1f,", new object[]
+			text = text + shift_pos;
+			text = text + String.format(",%d,%.1f,%.1f,%.1f,", new object[]
 			{
 				Short.valueOf(sd_sw),
 				Float.valueOf(st_angle),
 				Float.valueOf(ctrl_sp),
 				Float.valueOf(yrs)
 			});
-			text = String.valueOf(text) + tm;
-			text = String.valueOf(text) + String.format(",%.1f,%.1f,%.1f", new object[]
+			text = text + tm;
+			text = text + String.format(",%.1f,%.1f,%.1f", new object[]
 			{
 				Float.valueOf(p_gx),
 				Float.valueOf(p_gy),
 				Float.valueOf(p_gz)
 			});
-			text = String.valueOf(text) + String.format(",%.1f,%.1f,%.1f", new object[]
+			text = text + String.format(",%.1f,%.1f,%.1f", new object[]
 			{
 				Float.valueOf(p_ori_azi),
 				Float.valueOf(p_ori_pitch),
 				Float.valueOf(p_ori_roll)
 			});
-			text = String.valueOf(text) + String.format(",%.1f,%.1f,%.1f", new object[]
+			text = text + String.format(",%.1f,%.1f,%.1f", new object[]
 			{
 				Float.valueOf(p_gyro_x),
 				Float.valueOf(p_gyro_y),
 				Float.valueOf(p_gyro_z)
 			});
-			return String.valueOf(text) + String.format(",%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f", new object[]
+			return text + String.format(",%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f,%.1f", new object[]
 			{
 				Float.valueOf(df_turbo),
 				Float.valueOf(df_oilpres),
@@ -457,40 +457,40 @@ namespace jp.mivalia.cr.model
 			double rate = (float)(unixtimems - val.unixtime) / (float)(constLargerVal.unixtime - val.unixtime);
 			// This lands unixtime on unixtimems, give or take rounding, since it is blended with
 			// the same rate.
-			val.unixtime = ByteCodeHelper.d2l((double)val.unixtime + (double)(constLargerVal.unixtime - val.unixtime) * rate);
-			val.lonX128 = ByteCodeHelper.d2l((double)val.lonX128 + (double)(constLargerVal.lonX128 - val.lonX128) * rate);
-			val.latY128 = ByteCodeHelper.d2l((double)val.latY128 + (double)(constLargerVal.latY128 - val.latY128) * rate);
-			val.spdKmh = (float)((double)val.spdKmh + (double)(constLargerVal.spdKmh - val.spdKmh) * rate);
-			val.gx = (float)((double)val.gx + (double)(constLargerVal.gx - val.gx) * rate);
-			val.gy = (float)((double)val.gy + (double)(constLargerVal.gy - val.gy) * rate);
+			val.unixtime = ByteCodeHelper.d2l(val.unixtime + (constLargerVal.unixtime - val.unixtime) * rate);
+			val.lonX128 = ByteCodeHelper.d2l(val.lonX128 + (constLargerVal.lonX128 - val.lonX128) * rate);
+			val.latY128 = ByteCodeHelper.d2l(val.latY128 + (constLargerVal.latY128 - val.latY128) * rate);
+			val.spdKmh = (float)(val.spdKmh + (constLargerVal.spdKmh - val.spdKmh) * rate);
+			val.gx = (float)(val.gx + (constLargerVal.gx - val.gx) * rate);
+			val.gy = (float)(val.gy + (constLargerVal.gy - val.gy) * rate);
 			// spodo and fuel are doubles, so they are blended without a float cast.
 			val.spodo += (constLargerVal.spodo - val.spodo) * rate;
 			val.fuel += (constLargerVal.fuel - val.fuel) * rate;
 			// brake_flag, shift_pos, sd_sw, tm, deg, height and kind are not blended and keep
 			// val's values. A field still at -1 in either sample is blended as if -1 were a real
 			// reading.
-			val.hv_accp = (float)((double)val.hv_accp + (double)(constLargerVal.hv_accp - val.hv_accp) * rate);
-			val.st_angle = (float)((double)val.st_angle + (double)(constLargerVal.st_angle - val.st_angle) * rate);
-			val.ctrl_sp = (float)((double)val.ctrl_sp + (double)(constLargerVal.ctrl_sp - val.ctrl_sp) * rate);
-			val.yrs = (float)((double)val.yrs + (double)(constLargerVal.yrs - val.yrs) * rate);
-			val.p_gx = (float)((double)val.p_gx + (double)(constLargerVal.p_gx - val.p_gx) * rate);
-			val.p_gy = (float)((double)val.p_gy + (double)(constLargerVal.p_gy - val.p_gy) * rate);
-			val.p_gz = (float)((double)val.p_gz + (double)(constLargerVal.p_gz - val.p_gz) * rate);
-			val.p_ori_azi = (float)((double)val.p_ori_azi + (double)(constLargerVal.p_ori_azi - val.p_ori_azi) * rate);
-			val.p_ori_pitch = (float)((double)val.p_ori_pitch + (double)(constLargerVal.p_ori_pitch - val.p_ori_pitch) * rate);
-			val.p_ori_roll = (float)((double)val.p_ori_roll + (double)(constLargerVal.p_ori_roll - val.p_ori_roll) * rate);
-			val.p_gyro_x = (float)((double)val.p_gyro_x + (double)(constLargerVal.p_gyro_x - val.p_gyro_x) * rate);
-			val.p_gyro_y = (float)((double)val.p_gyro_y + (double)(constLargerVal.p_gyro_y - val.p_gyro_y) * rate);
-			val.p_gyro_z = (float)((double)val.p_gyro_z + (double)(constLargerVal.p_gyro_z - val.p_gyro_z) * rate);
-			val.df_turbo = (float)((double)val.df_turbo + (double)(constLargerVal.df_turbo - val.df_turbo) * rate);
-			val.df_oilpres = (float)((double)val.df_oilpres + (double)(constLargerVal.df_oilpres - val.df_oilpres) * rate);
-			val.df_fuelpres = (float)((double)val.df_fuelpres + (double)(constLargerVal.df_fuelpres - val.df_fuelpres) * rate);
-			val.df_extemp = (float)((double)val.df_extemp + (double)(constLargerVal.df_extemp - val.df_extemp) * rate);
-			val.df_voltage = (float)((double)val.df_voltage + (double)(constLargerVal.df_voltage - val.df_voltage) * rate);
-			val.df_intaledeg = (float)((double)val.df_intaledeg + (double)(constLargerVal.df_intaledeg - val.df_intaledeg) * rate);
-			val.df_waterdeg = (float)((double)val.df_waterdeg + (double)(constLargerVal.df_waterdeg - val.df_waterdeg) * rate);
-			val.df_oildeg = (float)((double)val.df_oildeg + (double)(constLargerVal.df_oildeg - val.df_oildeg) * rate);
-			val.df_rpm = (float)((double)val.df_rpm + (double)(constLargerVal.df_rpm - val.df_rpm) * rate);
+			val.hv_accp = (float)(val.hv_accp + (constLargerVal.hv_accp - val.hv_accp) * rate);
+			val.st_angle = (float)(val.st_angle + (constLargerVal.st_angle - val.st_angle) * rate);
+			val.ctrl_sp = (float)(val.ctrl_sp + (constLargerVal.ctrl_sp - val.ctrl_sp) * rate);
+			val.yrs = (float)(val.yrs + (constLargerVal.yrs - val.yrs) * rate);
+			val.p_gx = (float)(val.p_gx + (constLargerVal.p_gx - val.p_gx) * rate);
+			val.p_gy = (float)(val.p_gy + (constLargerVal.p_gy - val.p_gy) * rate);
+			val.p_gz = (float)(val.p_gz + (constLargerVal.p_gz - val.p_gz) * rate);
+			val.p_ori_azi = (float)(val.p_ori_azi + (constLargerVal.p_ori_azi - val.p_ori_azi) * rate);
+			val.p_ori_pitch = (float)(val.p_ori_pitch + (constLargerVal.p_ori_pitch - val.p_ori_pitch) * rate);
+			val.p_ori_roll = (float)(val.p_ori_roll + (constLargerVal.p_ori_roll - val.p_ori_roll) * rate);
+			val.p_gyro_x = (float)(val.p_gyro_x + (constLargerVal.p_gyro_x - val.p_gyro_x) * rate);
+			val.p_gyro_y = (float)(val.p_gyro_y + (constLargerVal.p_gyro_y - val.p_gyro_y) * rate);
+			val.p_gyro_z = (float)(val.p_gyro_z + (constLargerVal.p_gyro_z - val.p_gyro_z) * rate);
+			val.df_turbo = (float)(val.df_turbo + (constLargerVal.df_turbo - val.df_turbo) * rate);
+			val.df_oilpres = (float)(val.df_oilpres + (constLargerVal.df_oilpres - val.df_oilpres) * rate);
+			val.df_fuelpres = (float)(val.df_fuelpres + (constLargerVal.df_fuelpres - val.df_fuelpres) * rate);
+			val.df_extemp = (float)(val.df_extemp + (constLargerVal.df_extemp - val.df_extemp) * rate);
+			val.df_voltage = (float)(val.df_voltage + (constLargerVal.df_voltage - val.df_voltage) * rate);
+			val.df_intaledeg = (float)(val.df_intaledeg + (constLargerVal.df_intaledeg - val.df_intaledeg) * rate);
+			val.df_waterdeg = (float)(val.df_waterdeg + (constLargerVal.df_waterdeg - val.df_waterdeg) * rate);
+			val.df_oildeg = (float)(val.df_oildeg + (constLargerVal.df_oildeg - val.df_oildeg) * rate);
+			val.df_rpm = (float)(val.df_rpm + (constLargerVal.df_rpm - val.df_rpm) * rate);
 		}
 
 		/// <summary>
@@ -548,7 +548,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setSpdKmh(float spdKmh)
 		{
-			this.spdKmh = (float)spdKmh;
+			this.spdKmh = spdKmh;
 		}
 
 		public virtual float getHeight()
@@ -558,7 +558,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setHeight(float height)
 		{
-			this.height = (float)height;
+			this.height = height;
 		}
 
 		public virtual float getGx()
@@ -568,7 +568,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setGx(float gx)
 		{
-			this.gx = (float)gx;
+			this.gx = gx;
 		}
 
 		public virtual float getGy()
@@ -578,7 +578,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setGy(float gy)
 		{
-			this.gy = (float)gy;
+			this.gy = gy;
 		}
 
 		public virtual int getDeg()
@@ -596,7 +596,7 @@ namespace jp.mivalia.cr.model
 		/// </summary>
 		public virtual long getUNDEF()
 		{
-			return -1L;
+			return UNDEF;
 		}
 
 		public virtual long getUnixtime()
@@ -616,7 +616,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_turbo(float df_turbo)
 		{
-			this.df_turbo = (float)df_turbo;
+			this.df_turbo = df_turbo;
 		}
 
 		public virtual float getDf_oilpres()
@@ -626,7 +626,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_oilpres(float df_oilpres)
 		{
-			this.df_oilpres = (float)df_oilpres;
+			this.df_oilpres = df_oilpres;
 		}
 
 		public virtual float getDf_fuelpres()
@@ -636,7 +636,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_fuelpres(float df_fuelpres)
 		{
-			this.df_fuelpres = (float)df_fuelpres;
+			this.df_fuelpres = df_fuelpres;
 		}
 
 		public virtual float getDf_extemp()
@@ -646,7 +646,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_extemp(float df_extemp)
 		{
-			this.df_extemp = (float)df_extemp;
+			this.df_extemp = df_extemp;
 		}
 
 		public virtual float getDf_voltage()
@@ -656,7 +656,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_voltage(float df_voltage)
 		{
-			this.df_voltage = (float)df_voltage;
+			this.df_voltage = df_voltage;
 		}
 
 		public virtual float getDf_intaledeg()
@@ -666,7 +666,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_intaledeg(float df_intaledeg)
 		{
-			this.df_intaledeg = (float)df_intaledeg;
+			this.df_intaledeg = df_intaledeg;
 		}
 
 		public virtual float getDf_waterdeg()
@@ -676,7 +676,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_waterdeg(float df_waterdeg)
 		{
-			this.df_waterdeg = (float)df_waterdeg;
+			this.df_waterdeg = df_waterdeg;
 		}
 
 		public virtual float getDf_oildeg()
@@ -686,7 +686,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_oildeg(float df_oildeg)
 		{
-			this.df_oildeg = (float)df_oildeg;
+			this.df_oildeg = df_oildeg;
 		}
 
 		public virtual float getDf_rpm()
@@ -696,7 +696,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setDf_rpm(float df_rpm)
 		{
-			this.df_rpm = (float)df_rpm;
+			this.df_rpm = df_rpm;
 		}
 
 		public virtual int[] getKind()
@@ -736,7 +736,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setHv_accp(float hv_accp)
 		{
-			this.hv_accp = (float)hv_accp;
+			this.hv_accp = hv_accp;
 		}
 
 		public virtual short getBrake_flag()
@@ -781,7 +781,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setSt_angle(float st_angle)
 		{
-			this.st_angle = (float)st_angle;
+			this.st_angle = st_angle;
 		}
 
 		public virtual float getCtrl_sp()
@@ -791,7 +791,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setCtrl_sp(float ctrl_sp)
 		{
-			this.ctrl_sp = (float)ctrl_sp;
+			this.ctrl_sp = ctrl_sp;
 		}
 
 		public virtual string getTm()
@@ -811,7 +811,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setYrs(float yrs)
 		{
-			this.yrs = (float)yrs;
+			this.yrs = yrs;
 		}
 
 		public virtual float getP_gx()
@@ -821,7 +821,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gx(float p_gx)
 		{
-			this.p_gx = (float)p_gx;
+			this.p_gx = p_gx;
 		}
 
 		public virtual float getP_gy()
@@ -831,7 +831,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gy(float p_gy)
 		{
-			this.p_gy = (float)p_gy;
+			this.p_gy = p_gy;
 		}
 
 		public virtual float getP_gz()
@@ -841,7 +841,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gz(float p_gz)
 		{
-			this.p_gz = (float)p_gz;
+			this.p_gz = p_gz;
 		}
 
 		public virtual float getP_ori_azi()
@@ -851,7 +851,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_ori_azi(float p_ori_azi)
 		{
-			this.p_ori_azi = (float)p_ori_azi;
+			this.p_ori_azi = p_ori_azi;
 		}
 
 		public virtual float getP_ori_pitch()
@@ -861,7 +861,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_ori_pitch(float p_ori_pitch)
 		{
-			this.p_ori_pitch = (float)p_ori_pitch;
+			this.p_ori_pitch = p_ori_pitch;
 		}
 
 		public virtual float getP_ori_roll()
@@ -871,7 +871,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_ori_roll(float p_ori_roll)
 		{
-			this.p_ori_roll = (float)p_ori_roll;
+			this.p_ori_roll = p_ori_roll;
 		}
 
 		public virtual float getP_gyro_x()
@@ -881,7 +881,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gyro_x(float p_gyro_x)
 		{
-			this.p_gyro_x = (float)p_gyro_x;
+			this.p_gyro_x = p_gyro_x;
 		}
 
 		public virtual float getP_gyro_y()
@@ -891,7 +891,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gyro_y(float p_gyro_y)
 		{
-			this.p_gyro_y = (float)p_gyro_y;
+			this.p_gyro_y = p_gyro_y;
 		}
 
 		public virtual float getP_gyro_z()
@@ -901,7 +901,7 @@ namespace jp.mivalia.cr.model
 
 		public virtual void setP_gyro_z(float p_gyro_z)
 		{
-			this.p_gyro_z = (float)p_gyro_z;
+			this.p_gyro_z = p_gyro_z;
 		}
 	}
 }
