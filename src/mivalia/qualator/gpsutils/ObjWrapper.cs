@@ -22,7 +22,7 @@ namespace jp.mivalia.qualator.gpsutils {
         [LineNumberTable(new byte[] { 159, 166, 232, 160, 126, 231, 159, 130 })]
         public ObjWrapper()
         {
-            status = 0;
+            status = TYPE_UNKOWN;
         }
 
         [LineNumberTable(new byte[] { 88, 107, 108, 135, 123, 113, 249, 60, 235, 70, 102 })]
@@ -30,9 +30,8 @@ namespace jp.mivalia.qualator.gpsutils {
         public virtual HashMap parse(string[] args) 
         {
             map = new java.util.HashMap();
-            // Flag 2 is CASE_INSENSITIVE. The whole token must be a dash followed by letters or
-            // digits.
-            Pattern pattern = Pattern.compile("-([a-z\\d]*)", 2);
+            // The whole token must be a dash followed by letters or digits.
+            Pattern pattern = Pattern.compile("-([a-z\\d]*)", Pattern.CASE_INSENSITIVE);
             // Arguments are read in pairs, so a trailing argument without a value is ignored. A
             // token that is not an option skips its value as well.
             for(int i = 0; i < args.Length - 1; i += 2)
@@ -65,7 +64,7 @@ namespace jp.mivalia.qualator.gpsutils {
         [LineNumberTable(new byte[] { 103, 118, 159, 53, 103, 129, 149, 103, 129, 149, 103, 129 })]
         private void modeCheck()
         {
-            // With no "b" option the status stays 0, whatever other options are given.
+            // With no "b" option the status stays TYPE_UNKOWN, whatever other options are given.
             if (!this.map.containsKey("b"))
             {
                 return;
@@ -74,17 +73,17 @@ namespace jp.mivalia.qualator.gpsutils {
             // alone, which beats i.
             if (this.map.containsKey("t1") && this.map.containsKey("o1") && this.map.containsKey("t2") && this.map.containsKey("o2"))
             {
-                this.status = 3;
+                this.status = TYPE_CREATE_GRAPH_COMPARE;
                 return;
             }
             if (this.map.containsKey("o1"))
             {
-                this.status = 2;
+                this.status = TYPE_CREATE_GRAPH;
                 return;
             }
             if (this.map.containsKey("i"))
             {
-                this.status = 1;
+                this.status = TYPE_CREATE_OBJ;
                 return;
             }
         }
@@ -95,32 +94,32 @@ namespace jp.mivalia.qualator.gpsutils {
             Logger.getLogger().setConsoleLevel(Logger.OFF);
             // Throws when no argument is given. The first argument is the log path, and the output
             // folder is its parent plus a separator.
-            string text = args[0];
-            string text2 = new java.lang.StringBuilder().append(new File(text).getAbsoluteFile().getParent()).append(File.separator).toString();
-            Pattern pattern = Pattern.compile("(.*)\\.mivalia$", 2);
-            Matcher matcher = pattern.matcher(java.lang.CharSequence.Cast(text));
+            string logPath = args[0];
+            string outDir = new java.lang.StringBuilder().append(new File(logPath).getAbsoluteFile().getParent()).append(File.separator).toString();
+            Pattern pattern = Pattern.compile("(.*)\\.mivalia$", Pattern.CASE_INSENSITIVE);
+            Matcher matcher = pattern.matcher(java.lang.CharSequence.Cast(logPath));
             // An older-format file is first converted to a .dp3x beside it, and the analysis then
             // uses the converted file.
             if (matcher.matches())
             {
-                string text3 = new java.lang.StringBuilder().append(matcher.group(1)).append(".dp3x").toString();
-                Dp3xManager.convertDp3ToDp3x(text, text3);
-                text = text3;
+                string dp3xPath = new java.lang.StringBuilder().append(matcher.group(1)).append(".dp3x").toString();
+                Dp3xManager.convertDp3ToDp3x(logPath, dp3xPath);
+                logPath = dp3xPath;
             }
             // Takes the base name after the last backslash or slash, if there is one.
-            pattern = Pattern.compile("(?:.*[\\\\/])?(.*)\\.dp3x$", 2);
-            matcher = pattern.matcher(java.lang.CharSequence.Cast(text));
-            string text4 = text;
+            pattern = Pattern.compile("(?:.*[\\\\/])?(.*)\\.dp3x$", Pattern.CASE_INSENSITIVE);
+            matcher = pattern.matcher(java.lang.CharSequence.Cast(logPath));
+            string baseName = logPath;
             if (matcher.matches())
             {
-                text4 = matcher.group(1);
+                baseName = matcher.group(1);
             }
             // The detector steps run in order: detect runs, prepare coordinates, render the image
             // into the log's folder, then close.
-            RunDetector runDetector = new RunDetector(text);
+            RunDetector runDetector = new RunDetector(logPath);
             runDetector.doCheck();
             runDetector.prepareJsCoor();
-            runDetector.createAcImageAs(text2, text4);
+            runDetector.createAcImageAs(outDir, baseName);
             runDetector.close();
         }
 
@@ -130,8 +129,8 @@ namespace jp.mivalia.qualator.gpsutils {
             Iterator iterator = this.map.keySet().iterator();
             while (iterator.hasNext())
             {
-                string text = (string)iterator.next();
-                java.lang.System.@out.println(new java.lang.StringBuilder().append(text).append(" => ").append((string)this.map.get(text)).toString());
+                string key = (string)iterator.next();
+                java.lang.System.@out.println(new java.lang.StringBuilder().append(key).append(" => ").append((string)this.map.get(key)).toString());
             }
         }
 
