@@ -56,7 +56,7 @@ namespace jp.mivalia.qualator.gpsutils
 			else
 			{
 				// A result of zero or below is treated as "no crossing" by the check that follows.
-				this.mCrossTimeMillis = (double)fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
+				this.mCrossTimeMillis = fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
 			}
 			if (this.mCrossTimeMillis > 0.0)
 			{
@@ -93,10 +93,10 @@ namespace jp.mivalia.qualator.gpsutils
 			// units prints as 140.000000.
 			return java.lang.String.format("%f,%f,%f,%f", new object[]
 			{
-				java.lang.Double.valueOf((double)this.mLonX1_128 / 3600.0 / 128.0),
-				java.lang.Double.valueOf((double)this.mLatY1_128 / 3600.0 / 128.0),
-				java.lang.Double.valueOf((double)this.mLonX2_128 / 3600.0 / 128.0),
-				java.lang.Double.valueOf((double)this.mLatY2_128 / 3600.0 / 128.0)
+				java.lang.Double.valueOf(this.mLonX1_128 / 3600.0 / 128.0),
+				java.lang.Double.valueOf(this.mLatY1_128 / 3600.0 / 128.0),
+				java.lang.Double.valueOf(this.mLonX2_128 / 3600.0 / 128.0),
+				java.lang.Double.valueOf(this.mLatY2_128 / 3600.0 / 128.0)
 			});
 		}
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -204,10 +204,10 @@ namespace jp.mivalia.qualator.gpsutils
 			to.mSpdKmh = from.mSpdKmh;
 			to.mSpdKmhWidth = from.mSpdKmhWidth;
 			to.mMode = from.mMode;
-			to.mLenFrom2Cross = (double)from.mLenFrom2Cross;
-			to.mLenCross2To = (double)from.mLenCross2To;
+			to.mLenFrom2Cross = from.mLenFrom2Cross;
+			to.mLenCross2To = from.mLenCross2To;
 			to.mCrossToIndex = from.mCrossToIndex;
-			to.mCrossTimeMillis = (double)from.mCrossTimeMillis;
+			to.mCrossTimeMillis = from.mCrossTimeMillis;
 		}
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[global::IKVM.Attributes.LineNumberTable(new byte[]
@@ -321,7 +321,7 @@ namespace jp.mivalia.qualator.gpsutils
 			// Packs the local time of day in tenths of a second, HHMMSSt. For example,
 			// 12:34:56.789 gives 12*100000 + 34*1000 + 56*10 + 7 = 1234567. Fixes on different
 			// days at the same time of day give the same value.
-			int result = this.cal.get(11) * 100000 + this.cal.get(12) * 1000 + this.cal.get(13) * 10 + this.cal.get(14) / 100;
+			int result = this.cal.get(global::java.util.Calendar.HOUR_OF_DAY) * 100000 + this.cal.get(global::java.util.Calendar.MINUTE) * 1000 + this.cal.get(global::java.util.Calendar.SECOND) * 10 + this.cal.get(global::java.util.Calendar.MILLISECOND) / 100;
 			return result;
 		}
 		[global::IKVM.Attributes.LineNumberTable(new byte[]
@@ -607,9 +607,9 @@ namespace jp.mivalia.qualator.gpsutils
 			calendar.setTimeInMillis(global::IKVM.Runtime.ByteCodeHelper.d2l(millis));
 			str += java.lang.String.format("%02d:%02d:%02d", new object[]
 			{
-				java.lang.Integer.valueOf(calendar.get(11)),
-				java.lang.Integer.valueOf(calendar.get(12)),
-				java.lang.Integer.valueOf(calendar.get(13))
+				java.lang.Integer.valueOf(calendar.get(global::java.util.Calendar.HOUR_OF_DAY)),
+				java.lang.Integer.valueOf(calendar.get(global::java.util.Calendar.MINUTE)),
+				java.lang.Integer.valueOf(calendar.get(global::java.util.Calendar.SECOND))
 			});
 			return str;
 		}
@@ -660,7 +660,7 @@ namespace jp.mivalia.qualator.gpsutils
 			}
 			else
 			{
-				this.mCrossTimeMillis = (double)fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
+				this.mCrossTimeMillis = fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
 			}
 			if (this.mCrossTimeMillis > 0.0)
 			{
@@ -718,7 +718,7 @@ namespace jp.mivalia.qualator.gpsutils
 			}
 			else
 			{
-				this.mCrossTimeMillis = (double)fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
+				this.mCrossTimeMillis = fLSingleton.getCrossTime(rmcFrom, rmcTo, this.mLonX1_128, this.mLatY1_128, this.mLonX2_128, this.mLatY2_128);
 			}
 			if (this.mCrossTimeMillis > 0.0)
 			{
