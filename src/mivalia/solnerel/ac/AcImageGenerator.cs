@@ -714,7 +714,7 @@ namespace jp.mivalia.solnerel.ac
 			double lenX = resultInfoSet.len_xm * 10d;
 			double lenY = resultInfoSet.len_ym * 10d;
 			double rotationDeg = resultInfoSet.rotation_deg - 0f;
-			double rotationRad = rotationDeg * 2d * 3.141592653589793 / 360d;
+			double rotationRad = rotationDeg * 2d * global::System.Math.PI / 360d;
 			double cos = java.lang.Math.cos(rotationRad);
 			double sin = java.lang.Math.sin(rotationRad);
 			if (grpCourse == null)
@@ -1323,25 +1323,17 @@ namespace jp.mivalia.solnerel.ac
 
             public virtual int compare(TimeChart o1, TimeChart o2)
             {
-                int num = 0;
-                int num2 = 0;
-                if (o1.laptime_ms == double.MaxValue)
-                {
-                    num = 1;
-                }
-                if (o2.laptime_ms == double.MaxValue)
-                {
-                    num2 = 1;
-                }
-                if ((num != 0) && (num2 != 0))
+                bool noLap1 = o1.laptime_ms == double.MaxValue;
+                bool noLap2 = o2.laptime_ms == double.MaxValue;
+                if (noLap1 && noLap2)
                 {
                     return 0;
                 }
-                if ((num == 0) && (num2 != 0))
+                if (!noLap1 && noLap2)
                 {
                     return -1;
                 }
-                if ((num2 == 0) && (num != 0))
+                if (!noLap2 && noLap1)
                 {
                     return 1;
                 }
@@ -1372,25 +1364,17 @@ namespace jp.mivalia.solnerel.ac
 
             public virtual int compare(AcImageGenerator.TimeChart o1, AcImageGenerator.TimeChart o2)
             {
-                int num = 0;
-                int num2 = 0;
-                if ((o1.sctAry.size() > this.sct) && (((AcImageGenerator.TimeChartSct) o1.sctAry.get(this.sct)).scttimems != double.MaxValue))
-                {
-                    num = 1;
-                }
-                if ((o2.sctAry.size() > this.sct) && (((AcImageGenerator.TimeChartSct) o2.sctAry.get(this.sct)).scttimems != double.MaxValue))
-                {
-                    num2 = 1;
-                }
-                if ((num == 0) && (num2 == 0))
+                bool hasSct1 = (o1.sctAry.size() > this.sct) && (((AcImageGenerator.TimeChartSct) o1.sctAry.get(this.sct)).scttimems != double.MaxValue);
+                bool hasSct2 = (o2.sctAry.size() > this.sct) && (((AcImageGenerator.TimeChartSct) o2.sctAry.get(this.sct)).scttimems != double.MaxValue);
+                if (!hasSct1 && !hasSct2)
                 {
                     return 0;
                 }
-                if ((num == 0) && (num2 != 0))
+                if (!hasSct1 && hasSct2)
                 {
                     return 1;
                 }
-                if ((num2 == 0) && (num != 0))
+                if (!hasSct2 && hasSct1)
                 {
                     return -1;
                 }
@@ -1503,9 +1487,9 @@ namespace jp.mivalia.solnerel.ac
                 // Laps of a minute or more show as minutes'seconds, e.g. 83456 ms gives 1'23.456.
                 if (this.laptime_ms >= 60000.0)
                 {
-                    int num = (int) (this.laptime_ms / 60.0 / 1000.0);
-                    double num2 = (this.laptime_ms / 1000.0) - (60.0 * num);
-                    return java.lang.String.format("%d'%06.3f", new object[] { java.lang.Integer.valueOf(num), java.lang.Double.valueOf(num2) });
+                    int minutes = (int) (this.laptime_ms / 60.0 / 1000.0);
+                    double seconds = (this.laptime_ms / 1000.0) - (60.0 * minutes);
+                    return java.lang.String.format("%d'%06.3f", new object[] { java.lang.Integer.valueOf(minutes), java.lang.Double.valueOf(seconds) });
                 }
                 return java.lang.String.format("%.3f", new object[] { java.lang.Double.valueOf(this.laptime_ms / 1000.0) });
             }

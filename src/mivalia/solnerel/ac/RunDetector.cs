@@ -126,7 +126,7 @@ namespace jp.mivalia.solnerel.ac
 		/// </summary>
 		private void solvCenterPointAndDeg(java.util.ArrayList rmcAry, RunDetector.ResultInfoSet infoSet)
 		{
-			double minArea = 1.7976931348623157E+308;
+			double minArea = double.MaxValue;
 			double bestDeg = 0.0;
 			double step = 9.0;
 			double deg = 0.0;
@@ -167,9 +167,9 @@ namespace jp.mivalia.solnerel.ac
 				long originLonX = origin.m_LonX128;
 				long originLatY = origin.m_LatY128;
 				double maxX = 4.9E-324;
-				double minX = 1.7976931348623157E+308;
+				double minX = double.MaxValue;
 				double maxY = 4.9E-324;
-				double minY = 1.7976931348623157E+308;
+				double minY = double.MaxValue;
 				// Point 0 is the origin, and the loop starts at 1.
 				for (int j = 1; j < rmcAry.size(); j++)
 				{
@@ -226,9 +226,9 @@ namespace jp.mivalia.solnerel.ac
 				// can swap or mirror the axes.
 				rad = 6.283185307179586 * (bestDeg / 360.0);
 				maxX = 4.9E-324;
-				minX = 1.7976931348623157E+308;
+				minX = double.MaxValue;
 				maxY = 4.9E-324;
-				minY = 1.7976931348623157E+308;
+				minY = double.MaxValue;
 				for (int j = 1; j < rmcAry.size(); j++)
 				{
 					jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf2 = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(j);
@@ -266,14 +266,14 @@ namespace jp.mivalia.solnerel.ac
 				infoSet.len_ym = maxY - minY;
 			}
 			double maxLon = 4.9E-324;
-			double minLon = 1.7976931348623157E+308;
+			double minLon = double.MaxValue;
 			double maxLat = 4.9E-324;
-			double minLat = 1.7976931348623157E+308;
+			double minLat = double.MaxValue;
 			for (int i = 1; i < rmcAry.size(); i++)
 			{
 				jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf3 = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(i);
-				double lon = (double)leaf3.m_LonX128;
-				double lat = (double)leaf3.m_LatY128;
+				double lon = leaf3.m_LonX128;
+				double lat = leaf3.m_LatY128;
 				if (lon > maxLon)
 				{
 					maxLon = lon;
@@ -293,8 +293,8 @@ namespace jp.mivalia.solnerel.ac
 			}
 			// The centre is the midpoint of the lon/lat extents in 1/128 arcsecond units,
 			// truncated to a whole unit.
-			infoSet.center.mLonX128 = (double)global::IKVM.Runtime.ByteCodeHelper.d2l((maxLon + minLon) / 2.0);
-			infoSet.center.mLatY128 = (double)global::IKVM.Runtime.ByteCodeHelper.d2l((maxLat + minLat) / 2.0);
+			infoSet.center.mLonX128 = global::IKVM.Runtime.ByteCodeHelper.d2l((maxLon + minLon) / 2.0);
+			infoSet.center.mLatY128 = global::IKVM.Runtime.ByteCodeHelper.d2l((maxLat + minLat) / 2.0);
 		}
 
 		/// <summary>
@@ -308,9 +308,9 @@ namespace jp.mivalia.solnerel.ac
 			long originLonX = origin.m_LonX128;
 			long originLatY = origin.m_LatY128;
 			double maxX = 4.9E-324;
-			double minX = 1.7976931348623157E+308;
+			double minX = double.MaxValue;
 			double maxY = 4.9E-324;
-			double minY = 1.7976931348623157E+308;
+			double minY = double.MaxValue;
 			for (int i = 1; i < rmcAry.size(); i++)
 			{
 				jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(i);
@@ -366,7 +366,7 @@ namespace jp.mivalia.solnerel.ac
 				result = (info.getSpdKmh() - this.preSpdKmh) / ((info.getUnixtime() - this.preUnixtimems) / 1000.0) / G / 3.6;
 			}
 			this.preUnixtimems = info.getUnixtime();
-			this.preSpdKmh = (double)info.getSpdKmh();
+			this.preSpdKmh = info.getSpdKmh();
 			return result;
 		}
 
@@ -419,10 +419,10 @@ namespace jp.mivalia.solnerel.ac
 			double rad = 6.283185307179586 * (-1.0 * deg / 360.0);
 			double mx = lineW * java.lang.Math.cos(rad) - margin * java.lang.Math.sin(rad);
 			double my = lineW * java.lang.Math.sin(rad) + margin * java.lang.Math.cos(rad);
-			latLon.mLonX128 = (double)lonX;
-			latLon.mLatY128 = (double)latY;
-			latLon2.mLonX128 = (double)lonX;
-			latLon2.mLatY128 = (double)latY;
+			latLon.mLonX128 = lonX;
+			latLon.mLatY128 = latY;
+			latLon2.mLonX128 = lonX;
+			latLon2.mLatY128 = latY;
 			jp.mivalia.qualator.gpsutils.FLSingleton.getInstance().convMeterToLatLon128(mx, my, latLon);
 			lineW *= -1.0;
 			mx = lineW * java.lang.Math.cos(rad) - margin * java.lang.Math.sin(rad);
@@ -654,7 +654,7 @@ namespace jp.mivalia.solnerel.ac
 			// 1 grows to 3.
 			for (int i = crossAry.size() - 1; i < refInfo.cpAry.size() - 1; i++)
 			{
-				crossAry.add(java.lang.Double.valueOf(1.7976931348623157E+308));
+				crossAry.add(java.lang.Double.valueOf(double.MaxValue));
 			}
 			// When checkpoints are still missing, the last checkpoint is searched again from the
 			// start of the run with a tighter 45 degree heading filter. One more marker is then
@@ -698,7 +698,7 @@ namespace jp.mivalia.solnerel.ac
 				}
 				if (crossAry.size() <= refInfo.cpAry.size())
 				{
-					crossAry.add(java.lang.Double.valueOf(1.7976931348623157E+308));
+					crossAry.add(java.lang.Double.valueOf(double.MaxValue));
 				}
 			}
 			return crossAry;
@@ -731,7 +731,7 @@ namespace jp.mivalia.solnerel.ac
 						double startTime = ((java.lang.Double)aryCrossUnixTimems.get(0)).doubleValue();
 						for (int k = 0; k < aryCrossUnixTimems.size(); k++)
 						{
-							if (((java.lang.Double)aryCrossUnixTimems.get(k)).doubleValue() != 1.7976931348623157E+308)
+							if (((java.lang.Double)aryCrossUnixTimems.get(k)).doubleValue() != double.MaxValue)
 							{
 								text += java.lang.String.format("%.3f ", new object[]
 								{
@@ -1475,7 +1475,7 @@ namespace jp.mivalia.solnerel.ac
 								this.breake_detecte_available_timems = ci.getUnixtime();
 								break;
 							}
-							if (accStartTime > 0L && (float)(ci.getSpdKmh() - minSpdKmh) > 30f)
+							if (accStartTime > 0L && ci.getSpdKmh() - minSpdKmh > 30f)
 							{
 								this.breake_detecte_available_timems = ci.getUnixtime();
 								break;
@@ -1577,13 +1577,13 @@ namespace jp.mivalia.solnerel.ac
 				double total = 0.0;
 				for (int i = 0; i < this.arySectorOrgDist.size(); i += 2)
 				{
-					if (((java.lang.Double)this.arySectorOrgDist.get(i)).doubleValue() == 1.7976931348623157E+308)
+					if (((java.lang.Double)this.arySectorOrgDist.get(i)).doubleValue() == double.MaxValue)
 					{
-						return 1.7976931348623157E+308;
+						return double.MaxValue;
 					}
-					if (((java.lang.Double)this.arySectorOrgDist.get(i + 1)).doubleValue() == 1.7976931348623157E+308)
+					if (((java.lang.Double)this.arySectorOrgDist.get(i + 1)).doubleValue() == double.MaxValue)
 					{
-						return 1.7976931348623157E+308;
+						return double.MaxValue;
 					}
 					total += ((java.lang.Double)this.arySectorOrgDist.get(i + 1)).doubleValue() - ((java.lang.Double)this.arySectorOrgDist.get(i)).doubleValue();
 				}
@@ -1614,7 +1614,7 @@ namespace jp.mivalia.solnerel.ac
 			{
 				for (int i = 0; i < this.arySectorOrgDist.size(); i++)
 				{
-					if (((java.lang.Double)this.arySectorOrgDist.get(i)).doubleValue() == 1.7976931348623157E+308)
+					if (((java.lang.Double)this.arySectorOrgDist.get(i)).doubleValue() == double.MaxValue)
 					{
 						return true;
 					}
@@ -1625,7 +1625,7 @@ namespace jp.mivalia.solnerel.ac
 			public virtual string getLaptimeStr()
 			{
 				double laptime = this.getLaptime();
-				if (laptime == 1.7976931348623157E+308)
+				if (laptime == double.MaxValue)
 				{
 					return " - ";
 				}
@@ -1633,7 +1633,7 @@ namespace jp.mivalia.solnerel.ac
 				if (laptime > 60.0)
 				{
 					int minutes = global::IKVM.Runtime.ByteCodeHelper.d2i(laptime / 60.0);
-					laptime -= (double)(60 * minutes);
+					laptime -= 60 * minutes;
 					return java.lang.String.format("%d'%06.3f", new object[]
 					{
 						java.lang.Integer.valueOf(minutes),
@@ -1673,7 +1673,7 @@ namespace jp.mivalia.solnerel.ac
 				this.unixtimems = ci.getUnixtime();
 				this.lonx128 = ci.getLonX128();
 				this.laty128 = ci.getLatY128();
-				this.spdKmh = (double)ci.getSpdKmh();
+				this.spdKmh = ci.getSpdKmh();
 				jp.mivalia.cr.model.CrCarInfo crCarInfo = rd.mgr.get(this.unixtimems + rd.mgr.getInterval());
 				if (crCarInfo != null)
 				{
@@ -1851,11 +1851,11 @@ namespace jp.mivalia.solnerel.ac
 				double to2 = ((java.lang.Double)o2.aryCrossUnixTimems.get(toIndex)).doubleValue();
 				// Within valid entries, a sector with an undefined boundary sorts after those with
 				// real times. Entries that are too short to contain the sector sort first.
-				if (from1 == 1.7976931348623157E+308 || to1 == 1.7976931348623157E+308)
+				if (from1 == double.MaxValue || to1 == double.MaxValue)
 				{
 					invalid1 = true;
 				}
-				if (from2 == 1.7976931348623157E+308 || to2 == 1.7976931348623157E+308)
+				if (from2 == double.MaxValue || to2 == double.MaxValue)
 				{
 					invalid2 = true;
 				}
