@@ -57,7 +57,7 @@ namespace jp.mivalia.qualator.gpsutils
 
                 while (ch.hasNext())
                 {
-                    double val = (double) ch.get(label);
+                    double val = ch.get(label);
                     if (val < min)
                     {
                         min = val;

@@ -30,8 +30,7 @@ namespace jp.mivalia.qualator.gpsutils {
             if ((mTo == null)) {
                 return 2.6784E+09F;
             }
-            double t = ((double)(((double)((Pec.timeDiffMillsec(mFrom, mTo) 
-                                    / 1000d)))));
+            double t = Pec.timeDiffMillsec(mFrom, mTo) / 1000d;
             if ((t < 0)) {
                 return 2.6784E+09F;
             }
@@ -48,7 +47,7 @@ namespace jp.mivalia.qualator.gpsutils {
         public virtual string getLaptimeString() {
             double laptime;
             
-            laptime = ((double)(getDiffTimeSec()));
+            laptime = getDiffTimeSec();
             if ((laptime >= 2.6784E+09F)) {
                 return " - ";
             }

@@ -61,11 +61,11 @@ namespace jp
 					{
 						// Milliseconds from the start, turned into seconds; for example 2500 ms
 						// gives 2.5.
-						this.time = (float)((double)(rmc.mMillis - startunixtime_ms) / 1000.0);
+						this.time = (float)((rmc.mMillis - startunixtime_ms) / 1000.0);
 						// Distances are measured along one axis at a time, so dx and dy come out
 						// unsigned and get their sign in the next steps.
-						double dx = (double)global::jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(center.mLonX128, center.mLatY128, rmc.m_LonX128, center.mLatY128);
-						double dy = (double)global::jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(center.mLonX128, center.mLatY128, center.mLonX128, rmc.m_LatY128);
+						double dx = global::jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(center.mLonX128, center.mLatY128, rmc.m_LonX128, center.mLatY128);
+						double dy = global::jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(center.mLonX128, center.mLatY128, center.mLonX128, rmc.m_LatY128);
 						if (rmc.m_LonX128 < center.mLonX128)
 						{
 							dx *= -1.0;
@@ -79,7 +79,7 @@ namespace jp
 						this.x = ByteCodeHelper.d2i(global::System.Math.Floor(dx * 10.0 + 0.5));
 						this.y = ByteCodeHelper.d2i(global::System.Math.Floor(dy * 10.0 + 0.5));
 						// The fix stores speed as km/h times ten, so 655 becomes 65.5.
-						this.spd = (float)(rmc.m_SpdKmhx10 / 10f);
+						this.spd = rmc.m_SpdKmhx10 / 10f;
 						this.gx = rmc.mGx;
 						this.gy = rmc.mGy;
 					}

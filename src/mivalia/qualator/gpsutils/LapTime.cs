@@ -97,7 +97,7 @@ namespace jp.mivalia.qualator.gpsutils {
         public virtual string getLaptimeString() {
             double laptime;
             
-            laptime = ((double)(getLaptime()));
+            laptime = getLaptime();
             if ((laptime >= 2.6784E+09F)) {
                 return " - ";
             }
@@ -149,11 +149,10 @@ namespace jp.mivalia.qualator.gpsutils {
             if ((from > to)) {
                 return 2.6784E+09F;
             }
-            laptimeFromUnixTimeMillis = ((double)(from));
-            laptimeToUnixTimeMillis = ((double)(to));
+            laptimeFromUnixTimeMillis = from;
+            laptimeToUnixTimeMillis = to;
             // Milliseconds to seconds, e.g. from 1000 to 84456 gives 83.456.
-            return ((double)(((to - from) 
-                            / 1000)));
+            return (to - from) / 1000;
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
