@@ -216,12 +216,11 @@ namespace jp.mivalia.qualator.gpsutils
                 // The fraction of a millisecond is dropped when converting to long.
                 calendar.setTimeInMillis(ByteCodeHelper.d2l(tm));
 
-                // Calendar field 1 is the year and field 3 the week of year, so week 5 gives the
-                // four-digit year followed by "05" and a separator.
+                // Week 5 gives the four-digit year followed by "05" and a separator.
                 string dirSuffix = String.format("%04d%02d%s", new object[]
                     {
-                        java.lang.Integer.valueOf(calendar.get(1)),
-                        java.lang.Integer.valueOf(calendar.get(3)),
+                        java.lang.Integer.valueOf(calendar.get(Calendar.YEAR)),
+                        java.lang.Integer.valueOf(calendar.get(Calendar.WEEK_OF_YEAR)),
                         File.separator
                     });
                 string zipPath = new java.lang.StringBuilder().append(String.valueOf(this.basedir)).append(dirSuffix).append(hash).append(".zip").toString();
