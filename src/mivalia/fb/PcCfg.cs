@@ -67,7 +67,7 @@ namespace jp
 					// Defaults: three items, DUL_ALL_3MANTH, all flags off, and an empty priority
 					// list, so getPriolityUserId never returns null unless a caller sets null.
 					this.limitnum = 3;
-					this.dulationType = 0;
+					this.dulationType = DUL_ALL_3MANTH;
 					this.isGroupByUser = 0;
 					this.isGetMyself = 0;
 					this.isAutoLoad = 0;
