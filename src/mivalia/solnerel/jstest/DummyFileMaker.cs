@@ -35,17 +35,17 @@ namespace jp.mivalia.solnerel.jstest
             {
                 // The start time is parsed in the default time zone, so the epoch seconds written
                 // to the file change with the machine's zone.
-                instance.setTime(((java.text.DateFormat)this.format).parse("2015/12/10 10:00:00"));
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.csv"));
+                instance.setTime(this.format.parse("2015/12/10 10:00:00"));
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.csv"));
                 // 10800 iterations at one second each cover three hours, from 10:00:00 through
                 // 12:59:59.
                 for (int index = 0; index < 10800; ++index)
                 {
-                    ((java.io.Writer)bufferedWriter).write(new java.lang.StringBuilder(java.lang.String.valueOf((int)(instance.getTimeInMillis() / 1000L))).append(",").append("142.513603,43.6923114,0,12.3,456").toString());
+                    bufferedWriter.write(new java.lang.StringBuilder(java.lang.String.valueOf((int)(instance.getTimeInMillis() / 1000L))).append(",").append("142.513603,43.6923114,0,12.3,456").toString());
                     bufferedWriter.newLine();
-                    // Field 13 is Calendar.SECOND, so each row is one second later than the last.
-                    // Every later read relies on rows being in ascending time order.
-                    instance.add(13, 1);
+                    // Each row is one second later than the last. Every later read relies on rows
+                    // being in ascending time order.
+                    instance.add(java.util.Calendar.SECOND, 1);
                 }
                 bufferedWriter.close();
             }
@@ -66,7 +66,7 @@ namespace jp.mivalia.solnerel.jstest
             java.util.Calendar instance = java.util.Calendar.getInstance();
             try
             {
-                instance.setTime(((java.text.DateFormat)this.format).parse("2015/12/10 10:00:00"));
+                instance.setTime(this.format.parse("2015/12/10 10:00:00"));
                 GeoJsonDmy geoJsonDmy = new GeoJsonDmy();
                 for (int index = 0; index < 10800; ++index)
                 {
@@ -74,12 +74,12 @@ namespace jp.mivalia.solnerel.jstest
                     // Each node holds the Date plus five numeric fields. The encoded form of a
                     // node is whatever JSONIC produces from GeoJsonDmyNode.
                     geoJsonDmyNode.put(instance.getTime(), 142.513603, 43.6923114, 0, 12.3, 456.0);
-                    geoJsonDmy.ary.add((object)geoJsonDmyNode);
-                    instance.add(13, 1);
+                    geoJsonDmy.ary.add(geoJsonDmyNode);
+                    instance.add(java.util.Calendar.SECOND, 1);
                 }
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.json"));
-                string data = net.arnx.jsonic.JSON.encode((object)geoJsonDmy, false);
-                ((java.io.Writer)bufferedWriter).write(data);
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.json"));
+                string data = net.arnx.jsonic.JSON.encode(geoJsonDmy, false);
+                bufferedWriter.write(data);
                 bufferedWriter.close();
             }
             catch (global::System.Exception ex)
@@ -96,7 +96,7 @@ namespace jp.mivalia.solnerel.jstest
             java.util.Calendar instance = java.util.Calendar.getInstance();
             try
             {
-                instance.setTime(((java.text.DateFormat)this.format).parse("2015/12/10 10:00:00"));
+                instance.setTime(this.format.parse("2015/12/10 10:00:00"));
                 GeoJsonDmy geoJsonDmy = new GeoJsonDmy();
                 for (int index = 0; index < 10800; ++index)
                 {
@@ -104,18 +104,18 @@ namespace jp.mivalia.solnerel.jstest
                     long timeInMillis = instance.getTimeInMillis() / 1000L;
                     // The compact form stores every field as a string. The first element is the
                     // epoch second, so readers can compare it without parsing a date.
-                    geoJsonDmyNode.nodes.add((object)new java.lang.StringBuilder().append(timeInMillis).toString());
-                    geoJsonDmyNode.nodes.add((object)"142.513603");
-                    geoJsonDmyNode.nodes.add((object)"43.6923114");
-                    geoJsonDmyNode.nodes.add((object)"0");
-                    geoJsonDmyNode.nodes.add((object)"12.3");
-                    geoJsonDmyNode.nodes.add((object)"456");
-                    geoJsonDmy.ary.add((object)geoJsonDmyNode);
-                    instance.add(13, 1);
+                    geoJsonDmyNode.nodes.add(new java.lang.StringBuilder().append(timeInMillis).toString());
+                    geoJsonDmyNode.nodes.add("142.513603");
+                    geoJsonDmyNode.nodes.add("43.6923114");
+                    geoJsonDmyNode.nodes.add("0");
+                    geoJsonDmyNode.nodes.add("12.3");
+                    geoJsonDmyNode.nodes.add("456");
+                    geoJsonDmy.ary.add(geoJsonDmyNode);
+                    instance.add(java.util.Calendar.SECOND, 1);
                 }
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.po.json"));
-                string data = net.arnx.jsonic.JSON.encode((object)geoJsonDmy, false);
-                ((java.io.Writer)bufferedWriter).write(data);
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.po.json"));
+                string data = net.arnx.jsonic.JSON.encode(geoJsonDmy, false);
+                bufferedWriter.write(data);
                 bufferedWriter.close();
             }
             catch (global::System.Exception ex)
@@ -131,53 +131,53 @@ namespace jp.mivalia.solnerel.jstest
         {
             try
             {
-                java.util.Date date1 = ((java.text.DateFormat)this.format).parse("2015/12/10 11:00:00");
-                java.util.Date date2 = ((java.text.DateFormat)this.format).parse("2015/12/10 12:00:00");
+                java.util.Date date1 = this.format.parse("2015/12/10 11:00:00");
+                java.util.Date date2 = this.format.parse("2015/12/10 12:00:00");
                 // The bounds are whole epoch seconds, to match the CSV's first column. For
                 // example, 11:00:00 gives date1.getTime() / 1000.
-                long num1 = date1.getTime() / 1000L;
-                long num2 = date2.getTime() / 1000L;
+                long fromSec = date1.getTime() / 1000L;
+                long toSec = date2.getTime() / 1000L;
                 GeoJsonDmy geoJsonDmy = new GeoJsonDmy();
                 // Timing starts after the bounds are parsed. It covers reading, filtering and
                 // writing the result file.
                 long nanoTime1 = java.lang.System.nanoTime();
                 java.io.FileReader fileReader = new java.io.FileReader("1.csv");
-                java.io.BufferedReader bufferedReader = new java.io.BufferedReader((java.io.Reader)fileReader);
-                string str1;
-                while ((str1 = bufferedReader.readLine()) != null)
+                java.io.BufferedReader bufferedReader = new java.io.BufferedReader(fileReader);
+                string line;
+                while ((line = bufferedReader.readLine()) != null)
                 {
                     // The limit of 2 splits off only the timestamp. Rows outside the window never
                     // pay for a full split.
-                    string[] strArray = java.lang.String.instancehelper_split(str1, ",", 2);
-                    long int64 = global::java.lang.Long.parseLong(strArray[0]);
+                    string[] fields = java.lang.String.instancehelper_split(line, ",", 2);
+                    long sec = global::java.lang.Long.parseLong(fields[0]);
                     // Both ends are inclusive, as in the other parsers.
-                    if (int64 >= num1 && int64 <= num2)
+                    if (sec >= fromSec && sec <= toSec)
                     {
                         GeoJsonDmyNode geoJsonDmyNode = new GeoJsonDmyNode();
                         // The full split happens only for kept rows. It needs at least six fields,
                         // because indexes 1 to 5 are copied below.
-                        strArray = java.lang.String.instancehelper_split(str1, ",");
-                        global::java.util.Date date3 = new global::java.util.Date(int64 * 1000L);
+                        fields = java.lang.String.instancehelper_split(line, ",");
+                        global::java.util.Date date3 = new global::java.util.Date(sec * 1000L);
                         // The stored time is rendered with the default locale and zone. This
                         // output does not use the yyyy/MM/dd HH:mm:ss pattern that the JSON inputs
                         // carry.
-                        geoJsonDmyNode.nodes.add((object)date3.toLocaleString());
+                        geoJsonDmyNode.nodes.add(date3.toLocaleString());
                         for (int index = 1; index < 6; ++index)
-                            geoJsonDmyNode.nodes.add((object)strArray[index]);
-                        geoJsonDmy.ary.add((object)geoJsonDmyNode);
+                            geoJsonDmyNode.nodes.add(fields[index]);
+                        geoJsonDmy.ary.add(geoJsonDmyNode);
                     }
                     // The loop stops at the first row past the end of the window. This is only
                     // correct because the file is written in ascending time order.
-                    if (int64 > num2)
+                    if (sec > toSec)
                         break;
                 }
                 bufferedReader.close();
-                ((java.io.InputStreamReader)fileReader).close();
+                fileReader.close();
                 // The output is written even when no row fell in the window, in which case the
                 // list is empty.
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.csv.json"));
-                string data = net.arnx.jsonic.JSON.encode((object)geoJsonDmy, false);
-                ((java.io.Writer)bufferedWriter).write(data);
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.csv.json"));
+                string data = net.arnx.jsonic.JSON.encode(geoJsonDmy, false);
+                bufferedWriter.write(data);
                 bufferedWriter.close();
                 long nanoTime2 = java.lang.System.nanoTime();
                 // The nanosecond difference divided by 1000 prints microseconds, with a leading
@@ -201,37 +201,37 @@ namespace jp.mivalia.solnerel.jstest
         {
             try
             {
-                java.util.Date date1 = ((java.text.DateFormat)this.format).parse("2015/12/10 11:00:00");
-                java.util.Date date2 = ((java.text.DateFormat)this.format).parse("2015/12/10 12:00:00");
-                long time1 = date1.getTime();
-                long time2 = date2.getTime();
+                java.util.Date date1 = this.format.parse("2015/12/10 11:00:00");
+                java.util.Date date2 = this.format.parse("2015/12/10 12:00:00");
+                long fromMillis = date1.getTime();
+                long toMillis = date2.getTime();
                 GeoJsonDmy geoJsonDmy = new GeoJsonDmy();
                 long nanoTime1 = java.lang.System.nanoTime();
                 // The whole file is decoded into memory before filtering starts, and that decode
                 // is counted in the timing.
-                GeoJsonDmy geoJsonDmy1 = (GeoJsonDmy)net.arnx.jsonic.JSON.decode((java.io.InputStream)new java.io.FileInputStream("1.json"), (global::java.lang.Class)ikvm.@internal.ClassLiteral<GeoJsonDmy>.Value);
-                for (int index = 0; index < ((java.util.List)geoJsonDmy1.ary).size(); ++index)
+                GeoJsonDmy decoded = (GeoJsonDmy)net.arnx.jsonic.JSON.decode(new java.io.FileInputStream("1.json"), ikvm.@internal.ClassLiteral<GeoJsonDmy>.Value);
+                for (int index = 0; index < decoded.ary.size(); ++index)
                 {
-                    GeoJsonDmyNode geoJsonDmyNode = (GeoJsonDmyNode)((java.util.List)geoJsonDmy1.ary).get(index);
+                    GeoJsonDmyNode geoJsonDmyNode = (GeoJsonDmyNode)decoded.ary.get(index);
                     // Each node's dateString() is parsed with the shared pattern, so it must
                     // produce text in yyyy/MM/dd HH:mm:ss form or parse throws.
-                    global::java.util.Date date3 = ((java.text.DateFormat)this.format).parse(geoJsonDmyNode.dateString());
-                    long time3 = date3.getTime();
+                    global::java.util.Date date3 = this.format.parse(geoJsonDmyNode.dateString());
+                    long nodeMillis = date3.getTime();
                     // Both ends are inclusive, and the bounds are in milliseconds. Nodes before
                     // 11:00:00 are skipped, and the first node after 12:00:00 ends the loop.
-                    if (time3 >= time1)
+                    if (nodeMillis >= fromMillis)
                     {
                         // The loop breaks instead of skipping, which depends on the nodes staying
                         // in ascending time order.
-                        if (time3 > time2)
+                        if (nodeMillis > toMillis)
                             break;
-                        geoJsonDmy.ary.add((object)geoJsonDmyNode);
+                        geoJsonDmy.ary.add(geoJsonDmyNode);
                     }
                 }
                 // If no node matched the window, an empty list is still encoded and written.
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.js.json"));
-                string data = net.arnx.jsonic.JSON.encode((object)geoJsonDmy, false);
-                ((java.io.Writer)bufferedWriter).write(data);
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.js.json"));
+                string data = net.arnx.jsonic.JSON.encode(geoJsonDmy, false);
+                bufferedWriter.write(data);
                 bufferedWriter.close();
                 long nanoTime2 = java.lang.System.nanoTime();
                 java.lang.System.@out.println(new java.lang.StringBuilder("\t").append((nanoTime2 - nanoTime1) / 1000L));
@@ -251,34 +251,34 @@ namespace jp.mivalia.solnerel.jstest
         {
             try
             {
-                java.util.Date date1 = ((java.text.DateFormat)this.format).parse("2015/12/10 11:00:00");
-                java.util.Date date2 = ((java.text.DateFormat)this.format).parse("2015/12/10 12:00:00");
+                java.util.Date date1 = this.format.parse("2015/12/10 11:00:00");
+                java.util.Date date2 = this.format.parse("2015/12/10 12:00:00");
                 // The bounds are in seconds, matching the string epoch second stored first in each
                 // compact node.
-                long num1 = date1.getTime() / 1000L;
-                long num2 = date2.getTime() / 1000L;
+                long fromSec = date1.getTime() / 1000L;
+                long toSec = date2.getTime() / 1000L;
                 GeoJsonDmy geoJsonDmy = new GeoJsonDmy();
                 long nanoTime1 = java.lang.System.nanoTime();
-                GeoJsonDmy geoJsonDmy1 = (GeoJsonDmy)net.arnx.jsonic.JSON.decode((java.io.InputStream)new java.io.FileInputStream("1.po.json"), (global::java.lang.Class)ikvm.@internal.ClassLiteral<GeoJsonDmy>.Value);
-                for (int index = 0; index < ((java.util.List)geoJsonDmy1.ary).size(); ++index)
+                GeoJsonDmy decoded = (GeoJsonDmy)net.arnx.jsonic.JSON.decode(new java.io.FileInputStream("1.po.json"), ikvm.@internal.ClassLiteral<GeoJsonDmy>.Value);
+                for (int index = 0; index < decoded.ary.size(); ++index)
                 {
-                    GeoJsonDmyNode geoJsonDmyNode = (GeoJsonDmyNode)((java.util.List)geoJsonDmy1.ary).get(index);
+                    GeoJsonDmyNode geoJsonDmyNode = (GeoJsonDmyNode)decoded.ary.get(index);
                     // Element 0 must be the numeric epoch-second string written by createPoJson,
                     // or parseLong throws.
                     string str = (string)geoJsonDmyNode.nodes.get(0);
-                    long int64 = global::java.lang.Long.parseLong(str);
+                    long sec = global::java.lang.Long.parseLong(str);
                     // Both ends are inclusive. A node at exactly 12:00:00 is kept, and any later
                     // one stops the loop.
-                    if (int64 >= num1)
+                    if (sec >= fromSec)
                     {
-                        if (int64 > num2)
+                        if (sec > toSec)
                             break;
-                        geoJsonDmy.ary.add((object)geoJsonDmyNode);
+                        geoJsonDmy.ary.add(geoJsonDmyNode);
                     }
                 }
-                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter((java.io.Writer)new java.io.FileWriter("1.po.js.json"));
-                string data = net.arnx.jsonic.JSON.encode((object)geoJsonDmy, false);
-                ((java.io.Writer)bufferedWriter).write(data);
+                java.io.BufferedWriter bufferedWriter = new java.io.BufferedWriter(new java.io.FileWriter("1.po.js.json"));
+                string data = net.arnx.jsonic.JSON.encode(geoJsonDmy, false);
+                bufferedWriter.write(data);
                 bufferedWriter.close();
                 long nanoTime2 = java.lang.System.nanoTime();
                 java.lang.System.@out.println(new java.lang.StringBuilder("\t").append((nanoTime2 - nanoTime1) / 1000L));
