@@ -38,7 +38,7 @@ namespace jp.mivalia.qualator.gpsutils {
                     104})]
         public virtual int getCourseConfigNum(string poi) {
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((object)(poi)))));
+            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(poi)));
             if ((cp == null)) {
                 return 1;
             }
@@ -65,7 +65,7 @@ namespace jp.mivalia.qualator.gpsutils {
             double[] res;
             
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(((object)(poi)))));
+            CourseInfoMgr.CfgPoi cp = ((CourseInfoMgr.CfgPoi)(mgr.cfgPoiMap.get(poi)));
             if ((cp == null)) {
                 return null;
             }
@@ -74,12 +74,12 @@ namespace jp.mivalia.qualator.gpsutils {
             }
             CourseInfoMgr.CfgPoiInfo info = ((CourseInfoMgr.CfgPoiInfo)(cp.ary.get(index)));
             res = new double[6];
-            res[0] = ((double)(info.amp));
-            res[1] = ((double)(info.width));
-            res[2] = ((double)(info.height));
-            res[3] = ((double)(info.ofsx));
-            res[4] = ((double)(info.ofsy));
-            res[5] = ((double)(info.rotate));
+            res[0] = info.amp;
+            res[1] = info.width;
+            res[2] = info.height;
+            res[3] = info.ofsx;
+            res[4] = info.ofsy;
+            res[5] = info.rotate;
             return res;
         }
         
@@ -130,7 +130,7 @@ namespace jp.mivalia.qualator.gpsutils {
         public virtual int[][][] getCourseLine(string poi) {
             course = null;
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.CourseIndex ci = ((CourseInfoMgr.CourseIndex)(mgr.courseIndexMap.get(((object)(poi)))));
+            CourseInfoMgr.CourseIndex ci = ((CourseInfoMgr.CourseIndex)(mgr.courseIndexMap.get(poi)));
             if ((ci == null)) {
                 return null;
             }
@@ -160,15 +160,15 @@ namespace jp.mivalia.qualator.gpsutils {
                 }
                 // Points are read sequentially after one skip to the first offset, so the offsets
                 // must be ascending and contiguous.
-                fis.skip(((long)(indexData[0])));
+                fis.skip(indexData[0]);
                 j = 0;
                 for (; (j < i); j++) {
                     int s = indexData[j];
                     int e = indexData[(j + 1)];
                     int n = 0;
                     for (int k = s; (k < e); k = (k + 8)) {
-                        course[j][n][0] = ((int)(this.readInt(fis)));
-                        course[j][n][1] = ((int)(this.readInt(fis)));
+                        course[j][n][0] = this.readInt(fis);
+                        course[j][n][1] = this.readInt(fis);
                         n = (n + 1);
                     }
                 }
@@ -200,7 +200,7 @@ namespace jp.mivalia.qualator.gpsutils {
                     70})]
         public virtual double[][] getCoursePec(string poi) {
             CourseInfoMgr mgr = CourseInfoMgr.getInstance();
-            CourseInfoMgr.PecPoi pp = ((CourseInfoMgr.PecPoi)(mgr.pecPoiMap.get(((object)(poi)))));
+            CourseInfoMgr.PecPoi pp = ((CourseInfoMgr.PecPoi)(mgr.pecPoiMap.get(poi)));
             if ((pp == null)) {
                 return null;
             }
@@ -212,10 +212,10 @@ namespace jp.mivalia.qualator.gpsutils {
                 x[i] = new double[4];
             }
             for (int i = 0; (i < pp.ary.size()); i++) {
-                x[i][0] = ((double)(((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).x1));
-                x[i][1] = ((double)(((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).y1));
-                x[i][2] = ((double)(((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).x2));
-                x[i][3] = ((double)(((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).y2));
+                x[i][0] = ((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).x1;
+                x[i][1] = ((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).y1;
+                x[i][2] = ((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).x2;
+                x[i][3] = ((CourseInfoMgr.PecPoiLine)(pp.ary.get(i))).y2;
             }
             return x;
         }
@@ -246,7 +246,7 @@ namespace jp.mivalia.qualator.gpsutils {
             fis.read(x, 0, 4);
             java.nio.ByteBuffer bb = java.nio.ByteBuffer.allocate(4);
             bb.put(x);
-            int n = ((int)(bb.getInt(0)));
+            int n = bb.getInt(0);
             return n;
         }
     }

@@ -24,15 +24,15 @@ namespace jp.mivalia.qualator.gpsutils {
             java.io.FileInputStream fis = null;
             try {
                 fis = new java.io.FileInputStream(this.poiDatPath);
-                java.util.zip.ZipInputStream zis = new java.util.zip.ZipInputStream((java.io.InputStream)fis);
+                java.util.zip.ZipInputStream zis = new java.util.zip.ZipInputStream(fis);
                 java.util.zip.ZipEntry ent;
                 while ((ent = zis.getNextEntry()) != null) {
                     if (java.lang.String.instancehelper_compareTo(ent.getName(),dvpFilename) == 0) {
                         break;
                     }
                 }
-                java.io.InputStreamReader isr = new java.io.InputStreamReader((java.io.InputStream)zis);
-                java.io.BufferedReader br2 = new java.io.BufferedReader((java.io.Reader)isr);
+                java.io.InputStreamReader isr = new java.io.InputStreamReader(zis);
+                java.io.BufferedReader br2 = new java.io.BufferedReader(isr);
                 string s;
                 for (; ; ) {
                     s = br2.readLine();
@@ -47,7 +47,7 @@ namespace jp.mivalia.qualator.gpsutils {
                 zis.close();
                 fis.close();
             } catch (java.io.IOException ex) {
-                java.lang.Throwable.instancehelper_printStackTrace((java.lang.Throwable)ex);
+                java.lang.Throwable.instancehelper_printStackTrace(ex);
             }
             return sb.toString();
         }
@@ -71,26 +71,26 @@ namespace jp.mivalia.qualator.gpsutils {
 
             try {
                 java.io.FileInputStream fis = new java.io.FileInputStream(poiDatFilePath);
-                java.util.zip.ZipInputStream zis = new java.util.zip.ZipInputStream((java.io.InputStream)fis);
+                java.util.zip.ZipInputStream zis = new java.util.zip.ZipInputStream(fis);
                 java.util.zip.ZipEntry ent;
                 while ((ent = zis.getNextEntry()) != null) {
                     if (java.lang.String.instancehelper_compareTo(ent.getName(),"json.txt") == 0) {
                         break;
                     }
                 }
-                CourseInfoMgr.instance = (CourseInfoMgr)((CourseInfoMgr)(object)JSON.decode((java.io.InputStream)zis, ikvm.@internal.ClassLiteral<CourseInfoMgr>.Value));
+                CourseInfoMgr.instance = (CourseInfoMgr)JSON.decode(zis, ikvm.@internal.ClassLiteral<CourseInfoMgr>.Value);
                 CourseInfoMgr.instance.poiDatPath = poiDatFilePath;
                 zis.close();
                 fis.close();
             } catch (java.io.IOException ex) {
-                java.lang.Throwable.instancehelper_printStackTrace((java.lang.Throwable)ex);
+                java.lang.Throwable.instancehelper_printStackTrace(ex);
             }
             return CourseInfoMgr.instance;
         }
         [IKVM.Attributes.LineNumberTableAttribute(126)]
         public virtual string toJson()
         {
-            return JSON.encode((object)this, true);
+            return JSON.encode(this, true);
         }
         [IKVM.Attributes.LineNumberTableAttribute(new byte[]
 	{
@@ -137,8 +137,8 @@ namespace jp.mivalia.qualator.gpsutils {
         {
             Dp3HttpClient dhc = new Dp3HttpClient();
             java.util.HashMap map = new java.util.HashMap();
-            map.put((object)"lon", (object)new java.lang.StringBuilder().append(lonxdeg).toString());
-            map.put((object)"lat", (object)new java.lang.StringBuilder().append(latydeg).toString());
+            map.put("lon", new java.lang.StringBuilder().append(lonxdeg).toString());
+            map.put("lat", new java.lang.StringBuilder().append(latydeg).toString());
             dhc.post("http://poi-server.example/poi/index.cgi", map);
             string res = dhc.getResponseByKey("result");
             if (res == null) {
@@ -161,7 +161,7 @@ namespace jp.mivalia.qualator.gpsutils {
             }
 
             try {
-                java.util.zip.ZipOutputStream fz = new java.util.zip.ZipOutputStream((java.io.OutputStream)new java.io.FileOutputStream(uploadFile));
+                java.util.zip.ZipOutputStream fz = new java.util.zip.ZipOutputStream(new java.io.FileOutputStream(uploadFile));
                 java.io.File f = new java.io.File(filePath);
                 java.util.zip.ZipEntry ent;
                 if (f.getName().Contains(".dp3x")) {
@@ -170,7 +170,7 @@ namespace jp.mivalia.qualator.gpsutils {
                     ent = new java.util.zip.ZipEntry("log.mivalia");
                 }
                 fz.putNextEntry(ent);
-                java.io.BufferedInputStream bis = new java.io.BufferedInputStream((java.io.InputStream)new java.io.FileInputStream(f));
+                java.io.BufferedInputStream bis = new java.io.BufferedInputStream(new java.io.FileInputStream(f));
                 int length;
                 while ((length = bis.read(CourseInfoMgr.buf)) >= 0) {
                     fz.write(CourseInfoMgr.buf, 0, length);
