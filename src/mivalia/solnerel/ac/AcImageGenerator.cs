@@ -184,8 +184,8 @@ namespace jp.mivalia.solnerel.ac
 			// Display order is by start time, so the time table rows follow the order the laps
 			// were driven.
 			java.util.Collections.sort(aryTimeChart, new ClockTimeComparator(this));
-			// Degrees to radians; 6.283185307179586 is 2π.
-			double rotation = 6.283185307179586 * (resultInfoSet.rotation_deg / 360d);
+			// Degrees to radians.
+			double rotation = (2.0 * global::System.Math.PI) * (resultInfoSet.rotation_deg / 360d);
 			// Starting at double.Epsilon rather than 0 keeps the later divisions by len_xm and
 			// len_ym from dividing by zero when every point sits on the centre.
 			double maxX = double.Epsilon;
@@ -1049,7 +1049,7 @@ namespace jp.mivalia.solnerel.ac
 						double start = (long)(travelled / (wave / 4d)) * (wave / 4d);
 						double end = travelled + segLen;
 						double deg = getDegBy2Point(prev, cur);
-						double rad = -6.283185307179586 * (deg / 360d);
+						double rad = -2.0 * global::System.Math.PI * (deg / 360d);
 						double side = 0f;
 						double forward = -remain;
 						double divisions = 3d;
@@ -1306,7 +1306,7 @@ namespace jp.mivalia.solnerel.ac
 			}
 			// atan2(dx, dy) gives a heading measured from +y toward +x, in degrees from −180 to
 			// 180.
-			return java.lang.Math.atan2(dx, dy) * 360d / 6.283185307179586;
+			return java.lang.Math.atan2(dx, dy) * 360d / (2.0 * global::System.Math.PI);
 		}
 
 		public virtual void setObjOnly(bool isObjOnly)

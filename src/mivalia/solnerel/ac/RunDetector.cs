@@ -162,13 +162,13 @@ namespace jp.mivalia.solnerel.ac
 			}
 			if (java.lang.System.currentTimeMillis() > 0L)
 			{
-				double rad = 6.283185307179586 * (bestDeg / 360.0);
+				double rad = (2.0 * global::System.Math.PI) * (bestDeg / 360.0);
 				jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf origin = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(0);
 				long originLonX = origin.m_LonX128;
 				long originLatY = origin.m_LatY128;
-				double maxX = 4.9E-324;
+				double maxX = double.Epsilon;
 				double minX = double.MaxValue;
-				double maxY = 4.9E-324;
+				double maxY = double.Epsilon;
 				double minY = double.MaxValue;
 				// Point 0 is the origin, and the loop starts at 1.
 				for (int j = 1; j < rmcAry.size(); j++)
@@ -224,10 +224,10 @@ namespace jp.mivalia.solnerel.ac
 				}
 				// The extents are recomputed at the final angle, because the 90 or 180 degree turn
 				// can swap or mirror the axes.
-				rad = 6.283185307179586 * (bestDeg / 360.0);
-				maxX = 4.9E-324;
+				rad = (2.0 * global::System.Math.PI) * (bestDeg / 360.0);
+				maxX = double.Epsilon;
 				minX = double.MaxValue;
-				maxY = 4.9E-324;
+				maxY = double.Epsilon;
 				minY = double.MaxValue;
 				for (int j = 1; j < rmcAry.size(); j++)
 				{
@@ -265,9 +265,9 @@ namespace jp.mivalia.solnerel.ac
 				infoSet.len_xm = maxX - minX;
 				infoSet.len_ym = maxY - minY;
 			}
-			double maxLon = 4.9E-324;
+			double maxLon = double.Epsilon;
 			double minLon = double.MaxValue;
-			double maxLat = 4.9E-324;
+			double maxLat = double.Epsilon;
 			double minLat = double.MaxValue;
 			for (int i = 1; i < rmcAry.size(); i++)
 			{
@@ -303,13 +303,13 @@ namespace jp.mivalia.solnerel.ac
 		/// </summary>
 		private double calcMenseki(java.util.ArrayList rmcAry, double deg)
 		{
-			double rad = 6.283185307179586 * (deg / 360.0);
+			double rad = (2.0 * global::System.Math.PI) * (deg / 360.0);
 			jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf origin = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(0);
 			long originLonX = origin.m_LonX128;
 			long originLatY = origin.m_LatY128;
-			double maxX = 4.9E-324;
+			double maxX = double.Epsilon;
 			double minX = double.MaxValue;
-			double maxY = 4.9E-324;
+			double maxY = double.Epsilon;
 			double minY = double.MaxValue;
 			for (int i = 1; i < rmcAry.size(); i++)
 			{
@@ -416,7 +416,7 @@ namespace jp.mivalia.solnerel.ac
 				}
 				deg = jp.mivalia.qualator.gpsutils.FLSingleton.getDegBy2Point(crCarInfo.getLonX128(), crCarInfo.getLatY128(), lonX, latY);
 			}
-			double rad = 6.283185307179586 * (-1.0 * deg / 360.0);
+			double rad = (2.0 * global::System.Math.PI) * (-1.0 * deg / 360.0);
 			double mx = lineW * java.lang.Math.cos(rad) - margin * java.lang.Math.sin(rad);
 			double my = lineW * java.lang.Math.sin(rad) + margin * java.lang.Math.cos(rad);
 			latLon.mLonX128 = lonX;
