@@ -88,9 +88,9 @@ namespace jp.mivalia.solnerel.ac
 					{
 						break;
 					}
-					string line2 = jp.mivalia.dp3x.Dp3xManager.readPointAsRmc(crCarInfo);
-					jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf2 = new jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf(line2);
-					leafAry.add(leaf2);
+					string line = jp.mivalia.dp3x.Dp3xManager.readPointAsRmc(crCarInfo);
+					jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf = new jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf(line);
+					leafAry.add(leaf);
 					elapsed += this.mgr.getInterval();
 					crCarInfo = this.mgr.get(sectorEnd + elapsed - endRemainder);
 				}
@@ -152,10 +152,10 @@ namespace jp.mivalia.solnerel.ac
 				step = step * 2.0 / 5.0;
 				for (double candidate = centerDeg - range; candidate < centerDeg + range; candidate += step)
 				{
-					double area2 = this.calcMenseki(rmcAry, candidate);
-					if (area2 <= minArea)
+					double area = this.calcMenseki(rmcAry, candidate);
+					if (area <= minArea)
 					{
-						minArea = area2;
+						minArea = area;
 						bestDeg = candidate;
 					}
 				}
@@ -231,34 +231,34 @@ namespace jp.mivalia.solnerel.ac
 				minY = double.MaxValue;
 				for (int j = 1; j < rmcAry.size(); j++)
 				{
-					jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf2 = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(j);
-					double dx2 = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(originLonX, originLatY, leaf2.m_LonX128, originLatY);
-					double dy2 = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(originLonX, originLatY, originLonX, leaf2.m_LatY128);
-					if (originLonX > leaf2.m_LonX128)
+					jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf leaf = (jp.mivalia.qualator.gpsutils.AsGpsRmcLeaf)rmcAry.get(j);
+					double dx = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(originLonX, originLatY, leaf.m_LonX128, originLatY);
+					double dy = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(originLonX, originLatY, originLonX, leaf.m_LatY128);
+					if (originLonX > leaf.m_LonX128)
 					{
-						dx2 *= -1.0;
+						dx *= -1.0;
 					}
-					if (originLatY > leaf2.m_LatY128)
+					if (originLatY > leaf.m_LatY128)
 					{
-						dy2 *= -1.0;
+						dy *= -1.0;
 					}
-					double rx2 = dx2 * java.lang.Math.cos(rad) - dy2 * java.lang.Math.sin(rad);
-					double ry2 = dx2 * java.lang.Math.sin(rad) + dy2 * java.lang.Math.cos(rad);
-					if (rx2 > maxX)
+					double rx = dx * java.lang.Math.cos(rad) - dy * java.lang.Math.sin(rad);
+					double ry = dx * java.lang.Math.sin(rad) + dy * java.lang.Math.cos(rad);
+					if (rx > maxX)
 					{
-						maxX = rx2;
+						maxX = rx;
 					}
-					if (rx2 < minX)
+					if (rx < minX)
 					{
-						minX = rx2;
+						minX = rx;
 					}
-					if (ry2 > maxY)
+					if (ry > maxY)
 					{
-						maxY = ry2;
+						maxY = ry;
 					}
-					if (ry2 < minY)
+					if (ry < minY)
 					{
-						minY = ry2;
+						minY = ry;
 					}
 				}
 				infoSet.rotation_deg = bestDeg;
@@ -448,18 +448,18 @@ namespace jp.mivalia.solnerel.ac
 			jp.mivalia.cr.model.CrCarInfo crCarInfo = new jp.mivalia.cr.model.CrCarInfo();
 			for (long time = fromTime; time <= toTime; time += this.mgr.getInterval())
 			{
-				jp.mivalia.cr.model.CrCarInfo crCarInfo2 = this.mgr.get(time);
-				if (crCarInfo2 == null)
+				jp.mivalia.cr.model.CrCarInfo next = this.mgr.get(time);
+				if (next == null)
 				{
 					break;
 				}
-				crCarInfo.overwrite(crCarInfo2);
-				crCarInfo2 = this.mgr.get(time + this.mgr.getInterval());
-				if (crCarInfo2 == null)
+				crCarInfo.overwrite(next);
+				next = this.mgr.get(time + this.mgr.getInterval());
+				if (next == null)
 				{
 					break;
 				}
-				double crossTime = pec.getCrossTime(crCarInfo, crCarInfo2);
+				double crossTime = pec.getCrossTime(crCarInfo, next);
 				if (crossTime > 0.0)
 				{
 					return crossTime;
@@ -493,17 +493,17 @@ namespace jp.mivalia.solnerel.ac
 					long latY = crCarInfo.getLatY128();
 					for (int j = 0; j < ((java.util.ArrayList)this.aryAttackInfo.get(i)).size(); j++)
 					{
-						RunDetector.AttackInfo attackInfo2 = (RunDetector.AttackInfo)((java.util.ArrayList)this.aryAttackInfo.get(i)).get(j);
+						RunDetector.AttackInfo runInfo = (RunDetector.AttackInfo)((java.util.ArrayList)this.aryAttackInfo.get(i)).get(j);
 						if (j == 0)
 						{
 							java.lang.System.@out.println("size: " + ((java.util.ArrayList)this.aryAttackInfo.get(i)).size());
-							java.lang.System.@out.println(attackInfo2.ToString());
+							java.lang.System.@out.println(runInfo.ToString());
 						}
 						else
 						{
-							date.setTime(attackInfo2.unixtimems_start);
+							date.setTime(runInfo.unixtimems_start);
 							java.lang.System.@out.println("\t" + date.ToString());
-							crCarInfo = this.mgr.get(attackInfo2.unixtimems_start);
+							crCarInfo = this.mgr.get(runInfo.unixtimems_start);
 							double dx = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(lonX, latY, crCarInfo.getLonX128(), latY);
 							double dy = jp.mivalia.qualator.gpsutils.FLSingleton.getLineLength128(lonX, latY, lonX, crCarInfo.getLatY128());
 							if (lonX > crCarInfo.getLonX128())
@@ -519,8 +519,8 @@ namespace jp.mivalia.solnerel.ac
 							// start.
 							adjustInfo.dx = -1.0 * dx;
 							adjustInfo.dy = -1.0 * dy;
-							adjustInfo.unixtimems_from = attackInfo2.unixtimems_start;
-							adjustInfo.unixtimems_to = attackInfo2.unixtimems_stop;
+							adjustInfo.unixtimems_from = runInfo.unixtimems_start;
+							adjustInfo.unixtimems_to = runInfo.unixtimems_stop;
 							adjustAry.add(adjustInfo);
 						}
 					}
@@ -535,10 +535,10 @@ namespace jp.mivalia.solnerel.ac
 				this.mgr = null;
 				for (int k = 0; k < adjustAry.size(); k++)
 				{
-					RunDetector.AdjustInfo adjustInfo2 = (RunDetector.AdjustInfo)adjustAry.get(k);
-					jp.mivalia.dp3x.Dp3xManager.offsetDp3xFile(fileAbsolutePath, adjustInfo2.unixtimems_from, adjustInfo2.unixtimems_to, adjustInfo2.dx, adjustInfo2.dy);
-					this.cal.setTimeInMillis(adjustInfo2.unixtimems_from);
-					RunDetector.d(new java.lang.StringBuilder(this.sdf.format(this.cal.getTime())).append("のオフセットx,y => ").append(adjustInfo2.dx).append(",").append(adjustInfo2.dy).ToString());
+					RunDetector.AdjustInfo adjustInfo = (RunDetector.AdjustInfo)adjustAry.get(k);
+					jp.mivalia.dp3x.Dp3xManager.offsetDp3xFile(fileAbsolutePath, adjustInfo.unixtimems_from, adjustInfo.unixtimems_to, adjustInfo.dx, adjustInfo.dy);
+					this.cal.setTimeInMillis(adjustInfo.unixtimems_from);
+					RunDetector.d(new java.lang.StringBuilder(this.sdf.format(this.cal.getTime())).append("のオフセットx,y => ").append(adjustInfo.dx).append(",").append(adjustInfo.dy).ToString());
 				}
 				this.mgr = new jp.mivalia.dp3x.Dp3xManager(new java.io.File(fileAbsolutePath));
 			}
